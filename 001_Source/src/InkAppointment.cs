@@ -1,0 +1,108 @@
+using System;
+using System.Drawing;
+using System.Collections;
+using System.Drawing.Drawing2D;
+using Microsoft.Ink;
+using System.Windows.Forms;
+
+
+namespace DateLensApp
+{
+	public class InkAppointment : Appointment
+	{
+        public InkAppointment() {}
+
+		public InkAppointment(string subject, string description, string location, DateTime start, DateTime end, bool allDayEvent, TimeAs timeAs, ItemKey oid, bool reminder, int minutesBeforeReminder, bool privateAppt, Ink ink) 
+			: base(subject, description, location, start, end, allDayEvent, timeAs, oid, reminder, minutesBeforeReminder, privateAppt)
+		{
+			this.ink = ink;
+			renderer = new Renderer();
+		}
+
+        public override object Clone()
+        {
+			InkAppointment appointment = new InkAppointment();
+			appointment.oid = new ItemKey(oid.ID);
+			appointment.timeAs = timeAs;
+			appointment.start = start;
+			appointment.end = end;
+			appointment.subject = subject;
+			appointment.location = location;
+			appointment.description = description;
+			appointment.AllDayEvent = this.AllDayEvent;
+			appointment.match = match;
+			appointment.exactMatch = exactMatch;
+			appointment.matchStart = new ArrayList();
+			appointment.matchLength = new ArrayList();
+			appointment.rect = new Rectangle();
+			appointment.largeRectValid = largeRectValid;
+			appointment.tinyRectValid = tinyRectValid;
+			appointment.graphicRect = graphicRect;
+			appointment.maximizeState = this.maximizeState;
+			appointment.maximizeRect = new Rectangle();
+			appointment.cellWidth = this.cellWidth;
+			appointment.colNum = this.colNum;
+			appointment.parent = this.parent;
+			appointment.reminder = reminder;
+			appointment.minutesBeforeReminder = minutesBeforeReminder;
+			appointment.privateAppt = privateAppt;
+			appointment.ink = ink.Clone();
+			appointment.renderer = renderer;
+           return appointment;
+        }
+
+		private Ink ink = new Ink();
+
+		public Ink Ink
+		{
+			get { return ink; }
+
+			set { ink = value; }
+		}
+		
+		Renderer renderer;
+
+        protected bool ScaleInterlivingInk(Graphics g, Point p, float scaleH, float scaleF, Rectangle targetRect)
+        {
+			bool clipX = false;
+			Matrix m = new Matrix();
+			Rectangle r = ink.GetBoundingBox();
+			m.Translate(p.X, p.Y);
+			m.Scale(scaleH, scaleF);
+			m.Translate(-r.X, -r.Y);
+			renderer.SetObjectTransform(m);
+			
+			Point ptx = new Point(r.X, r.Y);
+			Point pty = new Point(r.X + r.Width - 1, r.Y + r.Height - 1);
+			renderer.InkSpaceToPixel(g, ref ptx);
+			renderer.InkSpaceToPixel(g, ref pty);
+			int wid = pty.X - ptx.X + 1;
+			if (wid > targetRect.Width)
+			{
+				clipX = true;
+				Rectangle srcRect = ink.GetBoundingBox();
+				ScaleInkToWidth(g, srcRect, targetRect);
+			}
+			
+			return clipX;
+        }
+
+		protected void ScaleInkToWidth(Graphics g, Rectangle sourceRect, Rectangle targetRect)
+        {
+			Matrix m = new Matrix();
+			renderer.SetObjectTransform(m);
+			Point ptx = new Point(targetRect.Width, targetRect.Height);
+			renderer.PixelToInkSpace(g, ref ptx);
+			Point ptt = new Point(sourceRect.Width, sourceRect.Height);
+			float incrx = (float)ptx.X/ptt.X;
+			float incry = (float)ptt.Y/ptt.X;
+			float incr = (float)(ptt.X*incrx*incry)/ptt.Y;
+			Point pt = new Point(targetRect.X, targetRect.Y);
+			renderer.PixelToInkSpace(g, ref pt);
+			m.Translate(pt.X, pt.Y);
+			m.Scale(incrx, incr);
+			m.Translate(-sourceRect.X, -sourceRect.Y);
+			renderer.SetObjectTransform(m);
+        }
+	}
+}
