@@ -652,34 +652,12 @@ namespace DateLensApp {
         const int MIN_WEEK_HEIGHT_WITH_SEPARATOR_LINE = 9;
         const int YEAR_DIGIT_SPACING = 1, MONTH_YEAR_SPACING = 4;
         const int MIN_DRAW_DATE_SIZE = 4;
-        const int SMALL_ARROW_WIDTH = 5, SMALL_ARROW_HEIGHT = 3,
+        protected const int SMALL_ARROW_WIDTH = 5, SMALL_ARROW_HEIGHT = 3,
             LARGE_ARROW_WIDTH = 7, LARGE_ARROW_HEIGHT = 4; //App arrow width and height
 
-        const int MIN_PEN_WIDTH = 1;
-        const int MAX_PEN_WIDTH = 53;
+        public const int MIN_PEN_WIDTH = 1;
+        public const int MAX_PEN_WIDTH = 53;
 
-        static readonly Pen blackPen, grayPen, darkGrayPen;
-        static readonly SolidBrush blackBrush, whiteBrush; 
-
-        static readonly FontFamily arialFamily;
-        static readonly int baseFontSize;
-        static int maxNumberWidth;
-        static readonly Font dayFont1, dayFont2, dayFont3, hourFont, dateFont, tipFont1, tipFont2;
-        static readonly SolidBrush tipBrush;
-
-        static readonly string[] dayNames, monthNames;
-        static readonly Color[] monthColors;
-        static readonly Color dayColor;
-        static readonly SolidBrush barBrush;
-        static readonly Brush[] monthBrushes;
-
-        static readonly Pen todayPen, allDayPen;
-        static readonly SolidBrush allDayBrush, selectedBrush, exactMatchBrush, inexactMatchBrush,
-           controlBrush, wideTextBrush;
-        static readonly Pen matchPen1, matchPen2;
-        static readonly SolidBrush matchBrush1, focusBrush;
-
-        static readonly int firstLoadedWeek, lastLoadedWeek;
     }
     #endregion
 

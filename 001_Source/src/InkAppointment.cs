@@ -12,7 +12,7 @@ namespace DateLensApp
 	{
         public InkAppointment() {}
 
-		public InkAppointment(string subject, string description, string location, DateTime start, DateTime end, bool allDayEvent, TimeAs timeAs, ItemKey oid, bool reminder, int minutesBeforeReminder, bool privateAppt, Ink ink) 
+		public InkAppointment(string subject, string description, string location, DateTime start, DateTime end, bool allDayEvent, Microsoft.Office.Interop.Outlook.OlBusyStatus timeAs, ItemKey oid, bool reminder, int minutesBeforeReminder, bool privateAppt, Ink ink) 
 			: base(subject, description, location, start, end, allDayEvent, timeAs, oid, reminder, minutesBeforeReminder, privateAppt)
 		{
 			this.ink = ink;
@@ -61,6 +61,46 @@ namespace DateLensApp
 		}
 		
 		Renderer renderer;
+
+		/// <summary>
+		/// Draws the ink into the rectangle x, y, width, height (scaled as if it were at least minTextViewHeight
+		/// high): interliving, to the rectangle's height unless that is too wide; otherwise, or when too wide,
+		/// to the rectangle's width. The pen is penSize wide, or btnSize when the ink is scaled to the width.
+		/// </summary>
+		public void Draw(Graphics g, int x, int y, int width, int height, int minTextViewHeight, int btnSize, int penSize, bool interliving, bool animating)
+		{
+			if (ink.Strokes.Count == 0 || width < 1 || height < 1)
+			{
+				return;
+			}
+			Rectangle targetRect = new Rectangle(x, y, width, Math.Max(height, minTextViewHeight));
+			Rectangle box = ink.GetBoundingBox();
+			bool clipX = true;
+			if (interliving)
+			{
+				renderer.SetObjectTransform(new Matrix());
+				Point p = new Point(x, y);
+				Point bottom = new Point(x, targetRect.Bottom);
+				renderer.PixelToInkSpace(g, ref p);
+				renderer.PixelToInkSpace(g, ref bottom);
+				float scale = (float)(bottom.Y - p.Y) / box.Height;
+				clipX = ScaleInterlivingInk(g, p, scale, scale, targetRect);
+			}
+			else
+			{
+				ScaleInkToWidth(g, box, targetRect);
+			}
+			DrawingAttributes attributes = new DrawingAttributes();
+			attributes.Width = clipX ? btnSize : penSize;
+			attributes.FitToCurve = !animating;
+			attributes.AntiAliased = !animating;
+			ink.Strokes.ModifyDrawingAttributes(attributes);
+
+			Region clip = g.Clip;
+			g.SetClip(new Rectangle(x, y, width, height), CombineMode.Intersect);
+			renderer.Draw(g, ink.Strokes);
+			g.Clip = clip;
+		}
 
         protected bool ScaleInterlivingInk(Graphics g, Point p, float scaleH, float scaleF, Rectangle targetRect)
         {

@@ -332,6 +332,18 @@ namespace DateLensApp
             }
         }
 
+        public void AddOutlookEventListener(OutlookEventListener listener, Folder folder)
+        {
+            this.aFolder = (folder == null) ? this.ApptsFolder : GetOutlookFolder(folder);
+            this.aCollection = this.aFolder.Items;
+            this.itemAddHandler = new ItemsEvents_ItemAddEventHandler(listener.Items_ItemAdd);
+            this.itemChangeHandler = new ItemsEvents_ItemChangeEventHandler(listener.Items_ItemChange);
+            this.itemRemoveHandler = new ItemsEvents_ItemRemoveEventHandler(listener.Items_ItemRemove);
+            this.aCollection.ItemAdd += this.itemAddHandler;
+            this.aCollection.ItemChange += this.itemChangeHandler;
+            this.aCollection.ItemRemove += this.itemRemoveHandler;
+        }
+
         public void RemoveOutlookEventListener()
         {
             if (this.aCollection != null)
@@ -354,7 +366,7 @@ namespace DateLensApp
                 return GetFolderFromPath(folder.Path);
         }
 
-        public RecurrencePattern GetRecurrencePattern(AppointmentItem apptItem)
+        public Microsoft.Office.Interop.Outlook.RecurrencePattern GetRecurrencePattern(AppointmentItem apptItem)
         {
             return apptItem.GetRecurrencePattern();
         }

@@ -1044,7 +1044,7 @@ namespace DateLensApp
 					txt.Text = defaultValue;
 				}
 			}
-			catch (Exception)
+			catch (System.Exception)
 			{
 				Utils.SelectItem(cmb, defaultValue);
 				txt.Text = defaultValue;

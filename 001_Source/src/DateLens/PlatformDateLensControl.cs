@@ -17,8 +17,8 @@ namespace DateLensApp
 {
 	public class PlatformDateLensControl : DateLensControl 
 	{
-		public static Guid InkScaleH;
-		public static Guid InkScaleW;
+		public static Guid InkScaleH = new Guid("5d3f1c2a-8b1e-4f6a-9c1d-3e7b2a4c6d01");
+		public static Guid InkScaleW = new Guid("5d3f1c2a-8b1e-4f6a-9c1d-3e7b2a4c6d02");
 
 		private Matrix initViewTransform;
 		private Matrix initObjectTransform;
@@ -50,6 +50,27 @@ namespace DateLensApp
 			SetStyle(ControlStyles.Opaque, true);
 			KeyDown += new KeyEventHandler(PlatformKeyDownEventHandler);
 			MouseWheel += new MouseEventHandler(PlatformDateLensControl_MouseWheel);
+
+			SizeF baseScaleSize = Form.GetAutoScaleSize(DateLensControl.dayFont1);
+			baseFontCharWidth = baseScaleSize.Width;
+			baseFontCharHeight = baseScaleSize.Height;
+			inkCollector = new InkOverlay(IntPtr.Zero);
+			initViewTransform = new Matrix();
+			initObjectTransform = new Matrix();
+		}
+
+		/// <summary>
+		/// Lays the calendar out in the new size: the layout rectangle lies right of the month and week
+		/// expanders and below the day expanders, and the scroll bar stands at its right.
+		/// </summary>
+		public override void resize(int width, int height)
+		{
+			int x = monthExpanderWidth + weekExpanderWidth;
+			int y = dayGroupExpanderHeight + dayExpanderHeight + horzExpanderPadding;
+			layoutRectangle = new Rectangle(x, y, Math.Max(1, width - scrollBarWidth - x), Math.Max(1, height - y));
+			scrollBar.SetBounds(Left + layoutRectangle.Right, Top + y, scrollBarWidth, layoutRectangle.Height);
+			CalculateButtonRects();
+			RelayoutRequest(false);
 		}
 
 		/// <summary>
@@ -59,7 +80,7 @@ namespace DateLensApp
 		{
 			if (preset == DateLensControl.Preset.ThreeMonth)
 			{
-				preset = interlivingInk ? DateLensControl.Preset.Day : DateLensControl.Preset.AllDay;
+				preset = interlivingInk ? DateLensControl.Preset.Day : DateLensControl.Preset.Year;
 				ViewPreset = preset;
 			}
 			else if (preset == DateLensControl.Preset.Year)
@@ -124,7 +145,7 @@ namespace DateLensApp
 					{
 						System.Threading.Thread.Sleep(0);
 					}
-					this.inkCollector.EditingMode = (value == DateLensControl.PenInkMode.Write) ? InkOverlayEditingMode.Ink : InkOverlayEditingMode.Delete;
+					this.inkCollector.EditingMode = (value == DateLensControl.PenInkMode.Draw) ? InkOverlayEditingMode.Ink : InkOverlayEditingMode.Delete;
 				}
 			}
 		}
@@ -679,7 +700,7 @@ namespace DateLensApp
 
 					DateTime currTime = System.DateTime.Now;
                     
-					FixedPoint newDiff = currTime.Subtract(startTime).TotalMilliseconds;
+					FixedPoint newDiff = (float)currTime.Subtract(startTime).TotalMilliseconds;
 					intensity = newDiff/mondrianFadeTime;
 				}
 				mondrian.FadeIn(this, 1, mondrianIndex);
@@ -808,7 +829,7 @@ namespace DateLensApp
 						this.Refresh();
 
 						DateTime currTime = System.DateTime.Now;
-						FixedPoint totalMillis = currTime.Subtract(startTime).TotalMilliseconds;
+						FixedPoint totalMillis = (float)currTime.Subtract(startTime).TotalMilliseconds;
 						currPct = (float)(totalMillis/animationMillis);
 					}
 					this.setFirstLastWeek(newFirstWeek, newLastWeek, false);
@@ -873,7 +894,7 @@ namespace DateLensApp
 					this.Refresh();
 
 					DateTime currTime = System.DateTime.Now;
-					FixedPoint totalMillis = currTime.Subtract(startTime).TotalMilliseconds;
+					FixedPoint totalMillis = (float)currTime.Subtract(startTime).TotalMilliseconds;
 					currPct = totalMillis / animationMillis;
 				}
 			}
@@ -904,7 +925,7 @@ namespace DateLensApp
 					this.Refresh();
 
 					DateTime currTime = System.DateTime.Now;
-					FixedPoint totalMillis = currTime.Subtract(startTime).TotalMilliseconds;
+					FixedPoint totalMillis = (float)currTime.Subtract(startTime).TotalMilliseconds;
 					currPct = totalMillis/animationMillis;
 				}
 				isAnimating = false;

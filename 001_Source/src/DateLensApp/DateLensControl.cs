@@ -178,7 +178,7 @@ namespace DateLensApp
 			Microsoft.Office.Interop.Outlook.AppointmentItem item = platformOutlook.GetAppointmentFromOid(oid);
 
 			item.Delete();
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(item);
+			Marshal.ReleaseComObject(item);
 			item = null;
 
 			ResumeOutlookEvents();
@@ -193,13 +193,13 @@ namespace DateLensApp
 			Microsoft.Office.Interop.Outlook.AppointmentItem instance = pattern.GetOccurrence(startDate);
 
 			instance.Delete();
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(instance);
+			Marshal.ReleaseComObject(instance);
 			instance = null;
 
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(pattern);
+			Marshal.ReleaseComObject(pattern);
 			pattern = null;
 
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(item);
+			Marshal.ReleaseComObject(item);
 			item = null;
 
 			ResumeOutlookEvents();
@@ -278,10 +278,10 @@ namespace DateLensApp
 				}
 			}
 
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(oPattern);
+			Marshal.ReleaseComObject(oPattern);
 			oPattern = null;
 
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(item);
+			Marshal.ReleaseComObject(item);
 			item = null;
 
 			return pattern;

@@ -31,8 +31,8 @@ namespace DateLensApp
 			"January", "February", "March", "April", "May", "June",
 			"July", "August", "September", "October", "November", "December" };
 
-		private static DateTime defaultStartTime = new DateTime(1, 1, 1, DateLensControl.DEFAULT_START_HOUR, 0, 0);
-		private static DateTime defaultEndTime = new DateTime(1, 1, 1, DateLensControl.DEFAULT_START_HOUR + 1, 0, 0);
+		private static DateTime defaultStartTime = new DateTime(1, 1, 1, PlatformConstants.DEFAULT_START_HOUR, 0, 0);
+		private static DateTime defaultEndTime = new DateTime(1, 1, 1, PlatformConstants.DEFAULT_START_HOUR + 1, 0, 0);
 		private static DateTime defaultFirstTime = new DateTime(1, 1, 1, 0, 0, 0);
 		private static DateTime defaultLastTime = new DateTime(1, 1, 1, 23, 30, 0);
 
@@ -1580,7 +1580,7 @@ namespace DateLensApp
 				
 				Appointment newAppt = new Appointment( this.txtSimpleSubject.Text, simpleTextBox.Text, this.txtDetailLocation.Text, 
 					allDay ? dtpStart : startDate, allDay ? dtpEnd : endDate, 
-					allDay, (Appointment.TimeAs)cmbStatus.SelectedIndex, 
+					allDay, (Microsoft.Office.Interop.Outlook.OlBusyStatus)cmbStatus.SelectedIndex, 
 					oid, this.chkReminder.Checked, this.MinutesBeforeStart, this.chkPrivate.Checked);
 
 				RecurrencePattern rp = null;

@@ -76,7 +76,7 @@ namespace DateLensApp
 		}
         
 		public Appointment(string subject, string description, string location,
-			DateTime start, DateTime end, bool allDayEvent, TimeAs timeAs,
+			DateTime start, DateTime end, bool allDayEvent, Microsoft.Office.Interop.Outlook.OlBusyStatus timeAs,
 			ItemKey oid, bool reminder, int minutesBeforeReminder, bool privateAppt)
 		{
 			this.oid = oid;
@@ -90,7 +90,7 @@ namespace DateLensApp
 			this.minutesBeforeReminder = minutesBeforeReminder;
 			this.privateAppt = privateAppt;
 
-			this.timeAs = timeAs;
+			this.timeAs = (TimeAs)timeAs;
 
 			splitCharsArray = new char[splitChars.Length];
 			splitChars.CopyTo(0, splitCharsArray, 0, splitChars.Length);
@@ -430,11 +430,11 @@ namespace DateLensApp
 			}
 		}
 
-		public Appointment.TimeAs Status
+		public Microsoft.Office.Interop.Outlook.OlBusyStatus Status
 		{
 			get
 			{
-				return timeAs;
+				return (Microsoft.Office.Interop.Outlook.OlBusyStatus)timeAs;
 			}
 		}
 
@@ -503,7 +503,10 @@ namespace DateLensApp
 		{
 			if (detailAppt != null)
 			{
-				detailAppt.Resize();
+				DateLensControl dlc = (DateLensControl)detailAppt.Parent;
+				int dateHt = Math.Max(dlc.DateHeight, PlatformConstants.DEFAULT_MAXIMIZE_SIZE + 2 * PlatformConstants.DEFAULT_MAXIMIZE_PADDING + 1);
+				detailAppt.DestRect = new Rectangle(dlc.GetX(dlc.ActiveDayNum) + 1, dlc.GetY(dlc.ActiveWeekNum - dlc.FirstWeek) + dateHt,
+					dlc.GetWidth(dlc.ActiveDayNum), dlc.GetHeight(dlc.ActiveWeekNum - dlc.FirstWeek) - dateHt + 1);
 			}
 		}
 

@@ -178,7 +178,7 @@ namespace DateLensApp
 										else
 											if(PickAppointment(pickedDate,e.X,e.Y))
 												Invalidate(new Rectangle(day.X, wk.Y, day.Width, wk.Height));
-										else if(!FocusDateMaximized && interactionMode == DateLensApp.DateLensControl.InteractionType.DayList)
+										else if(!FocusDateMaximized && interactionMode == DateLensApp.DateLensControl.InteractionMode.Outlook)
 										{
 											pickedItem = pickedDate;
 											pickType = PickType.DateBackground;
@@ -786,26 +786,26 @@ namespace DateLensApp
 		public void OnEscape(object sender, EventArgs e)
 		{
 			this.Focus();
-			if(Escape != null){
-				Escape(sender, e);}
+			if(escapeHandler != null){
+				escapeHandler(sender, e);}
 			OnInteraction(this, new InteractionEventArgs(InteractionEventArgs.InteractionType.Escape));
 		}
 		public void OnHome(object sender, EventArgs e)
 		{
 			this.Focus();
-			if(Home != null)
-				Home(sender, e);
+			if(homeHandler != null)
+				homeHandler(sender, e);
 			OnInteraction( this, new InteractionEventArgs( InteractionEventArgs.InteractionType.Home ));
 		}
 		protected void OnViewChanged(object sender, ViewChangedEventArgs e)
 		{
-			if(ViewChanged != null)
-				ViewChanged(sender, e);
+			if(viewChangedHandler != null)
+				viewChangedHandler(sender, e);
 		}
 		protected void OnInteraction(object sender, InteractionEventArgs e)
 		{
-			if( Interaction != null )
-				Interaction(sender, e);
+			if( interactionHandler != null )
+				interactionHandler(sender, e);
 		}
 		private bool HasMatches()
 		{

@@ -428,7 +428,7 @@ namespace DateLensApp
 		}
 				
 		private void ViewChangedHandler(Object sender, ViewChangedEventArgs e) {
-			if (e.Type == ViewChangedEventArgs.Reasons.Home)
+			if (e.Type == ViewChangedEventArgs.ViewChangedType.Home)
 				mondrianMenuItem.Checked = false;
 		}
 

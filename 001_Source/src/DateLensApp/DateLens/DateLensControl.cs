@@ -165,7 +165,7 @@ namespace DateLensApp
 						ItemKey key = d.InkAppointment.Oid;
 						if(GetAppointmentFromOid(key) == null)
 						{
-							OutlookEvent outlookEvent = new OutlookEvent(OutlookEventType.olEventRecordDeleted, key, null);
+							OutlookEvent outlookEvent = new OutlookEvent(OutlookEventListener.DB_CEOID_RECORD_DELETED, key, null);
 							OutlookRecordDeletedHandler(new object[]{outlookEvent});
 						}
 					}
@@ -176,7 +176,7 @@ namespace DateLensApp
 						Appointment checkAppt = GetAppointmentFromOid(key);
 						if(checkAppt == null)
 						{
-							OutlookEvent outlookEvent = new OutlookEvent(OutlookEventType.olEventRecordDeleted, key, null);
+							OutlookEvent outlookEvent = new OutlookEvent(OutlookEventListener.DB_CEOID_RECORD_DELETED, key, null);
 							OutlookRecordDeletedHandler(new object[]{outlookEvent});
 						}
 					}
@@ -258,7 +258,7 @@ namespace DateLensApp
 				PlatformUtils.ShowWaitCursor(false);
 				RelayoutRequest (false);
 				Invalidate();
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(aToBeUpdated);
+				Marshal.ReleaseComObject(aToBeUpdated);
 				aToBeUpdated = null;
 			}
 

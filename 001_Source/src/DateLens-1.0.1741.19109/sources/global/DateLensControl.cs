@@ -694,7 +694,7 @@ namespace DateLensApp
 		/// <returns>Appointment</returns>
 		public Appointment GetInstance(ItemKey oid, DateTime dateTime)
 		{
-			Display disp = GetDate(dateTime);
+			Date disp = GetDate(dateTime);
 			return disp.GetAppointmentFromOid(oid);
 		}
 

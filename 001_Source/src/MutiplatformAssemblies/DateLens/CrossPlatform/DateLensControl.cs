@@ -6,7 +6,6 @@ using System.Threading;
 using System.Windows.Forms;
 using MicrosoftInk = Microsoft.Ink;
 using Outlook = Microsoft.Office.Interop.Outlook;
-using WinformsWarper.Lib;
 
 namespace DateLensApp
 {
@@ -576,7 +575,7 @@ namespace DateLensApp
 		public void HandleRecordDeleted(ItemKey oid)
 		{
 			this.eventPauseOutlookListener.WaitOne();
-			OutlookEvent myEvent = new OutlookEvent( Events.olEventRecordDeleted,
+			OutlookEvent myEvent = new OutlookEvent( OutlookEventListener.DB_CEOID_RECORD_DELETED,
 				oid, null);
 			this.dlcInvoker.Invoke(new MethodCallInvoker(this.OutlookRecordDeletedHandler), new object [] {myEvent});
 		}
@@ -584,7 +583,7 @@ namespace DateLensApp
 		public void HandleRecordAdded(ItemKey oid)
 		{
 			this.eventPauseOutlookListener.WaitOne();
-			OutlookEvent myEvent = new OutlookEvent( Events.olEventRecordCreated,
+			OutlookEvent myEvent = new OutlookEvent( OutlookEventListener.DB_CEOID_CREATED,
 				oid, null);
 			this.dlcInvoker.Invoke(new MethodCallInvoker(this.OutlookRecordCreatedHandler), new object [] {myEvent});
 		}
@@ -592,7 +591,7 @@ namespace DateLensApp
 		public void HandleRecordModified(ItemKey oid)
 		{
 			this.eventPauseOutlookListener.WaitOne();
-			OutlookEvent myEvent = new OutlookEvent( Events.olEventRecordModified,
+			OutlookEvent myEvent = new OutlookEvent( OutlookEventListener.DB_CEOID_CHANGED,
 				oid, null);
 			this.dlcInvoker.Invoke(new MethodCallInvoker(this.OutlookRecordCreatedHandler), new object [] {myEvent});
 		}

@@ -15,18 +15,6 @@ namespace DateLensApp
 {
 	public abstract partial class DateLensControl : Control
 	{
-        private static int LOAD_GROUP_NUM_WEEKS;
-        private static int WEEKDAY_EXPANDER_XOFFSET;
-        private static int MIN_WEEK_HEIGHT_WITH_SEPARATOR_LINE;
-        private static int YEAR_DIGIT_SPACING;
-        private static int MONTH_YEAR_SPACING;
-        private static int MIN_DRAW_DATE_SIZE;
-        private static int SMALL_ARROW_WIDTH;
-        private static int SMALL_ARROW_HEIGHT;
-        protected static int LARGE_ARROW_WIDTH;
-        protected static int LARGE_ARROW_HEIGHT;
-        public static int MIN_PEN_WIDTH;
-        public static int MAX_PEN_WIDTH;
 
         public static Pen blackPen;
         public static Pen grayPen;
@@ -286,7 +274,6 @@ namespace DateLensApp
         public abstract void Scroll(object sender, ScrollEventArgs e);
         public abstract void resize(int width, int height);
         protected abstract void AnimateDetailAppt(Rectangle srcRect, Rectangle destRect, bool animate);
-        protected abstract void animateNewLayout(bool animate, FixedPoint[] origWidths, FixedPoint[] origHeights, FixedPoint[] newWidths, FixedPoint[] newHeights);
         protected abstract void CalculateDateHeight(Date date);
         protected abstract void ResizeInkCollector();
         protected abstract bool DrawAllDates();
@@ -553,6 +540,34 @@ namespace DateLensApp
             get { return detailRect; }
             set { detailRect = value; }
         }
+
+		/// <summary>
+		/// Shows (show true) the detail view of appt in the rectangle x, y, width, height, growing it out of
+		/// the appointment on screen; or, once the detail view in that rectangle is hidden, shrinks it back
+		/// into the appointment (no animation when appt is null).
+		/// </summary>
+		public void AnimateDetailAppt(Appointment appt, int x, int y, int width, int height, bool show)
+		{
+			Rectangle viewRect = new Rectangle(x, y, width, height);
+			if (show)
+			{
+				appt.AddDetailView(this, x, y, width, height);
+			}
+			if (appt != null && appt.LargeRectValid)
+			{
+				detailAppt = appt;
+				animatingDetailAppt = true;
+				bool animate = animationSpeed != DateLensAnimationSpeed.NoAnimation;
+				AnimateDetailAppt(show ? appt.GraphicRect : viewRect, show ? viewRect : appt.GraphicRect, animate);
+				animatingDetailAppt = false;
+				detailAppt = null;
+			}
+			if (show)
+			{
+				Appointment.ShowDetailView();
+			}
+			Invalidate();
+		}
 
         public Date ActiveDate
         {
@@ -877,5 +892,112 @@ namespace DateLensApp
         {
             return dates[LocalWeekToGlobal(weekNum), dayNum].DateTime;
         }
+
+		/// <summary>
+		/// Creates the dates of the loaded weeks (firstLoadedWeek to lastLoadedWeek), their week
+		/// expanders, the day and the weekday/weekend expanders and the month expanders; today is active.
+		/// </summary>
+		protected void CreateCalendar()
+		{
+			days = new Day[numDays];
+			for (int i = 0; i < numDays; i++)
+			{
+				days[i] = new Day(this, getDayImage(i), imageAttributes);
+				days[i].ShowCheckBox = showDayExpanders;
+			}
+			weekdayExpander = new CheckBoxItem(this, weekdaysImage, imageAttributes, dayColor, Orientation.Horizontal);
+			weekdayExpander.StateChanged += new EventHandler(weekdayStateChanged);
+			weekendExpander = new CheckBoxItem(this, weekendsImage, imageAttributes, dayColor, Orientation.Horizontal);
+			weekendExpander.StateChanged += new EventHandler(weekendStateChanged);
+
+			dates = null;
+			CreateCalendarFromCache(0, lastLoadedWeek - firstLoadedWeek + 1, 0);
+			activeDate = GetDate(todayDateValue);
+		}
+
+		/// <summary>
+		/// Rebuilds the loaded weeks after firstLoadedWeek and lastLoadedWeek moved: the numKeep weeks
+		/// still loaded keep their dates (and appointments), numPrepend new weeks come before them
+		/// and numAppend new weeks after them. The month expanders are made anew.
+		/// </summary>
+		protected void CreateCalendarFromCache(int numAppend, int numPrepend, int numKeep)
+		{
+			int loadedWeeks = lastLoadedWeek - firstLoadedWeek + 1;
+			Date[,] oldDates = dates;
+			CheckBoxItem[] oldWeeks = weeks;
+			dates = new Date[loadedWeeks, numDays];
+			weeks = new CheckBoxItem[loadedWeeks];
+
+			int todayNum = ((int)todayDateValue.DayOfWeek + numDays - 1) % numDays;
+			System.DateTime monday = todayDateValue.AddDays(firstLoadedWeek * numDays - todayNum);
+			ArrayList expanders = new ArrayList();
+			ArrayList weeksPerMonth = new ArrayList();
+			int lastMonth = -1;
+
+			for (int i = 0; i < loadedWeeks; i++, monday = monday.AddDays(numDays))
+			{
+				int old = i - numPrepend;
+				if (oldDates != null && old >= 0 && old < numKeep)
+				{
+					weeks[i] = oldWeeks[old + numAppend];
+					for (int j = 0; j < numDays; j++)
+					{
+						dates[i, j] = oldDates[old + numAppend, j];
+					}
+				}
+				else
+				{
+					weeks[i] = new CheckBoxItem(this, null, imageAttributes, dayColor, Orientation.Vertical);
+					weeks[i].StateChanged += new EventHandler(weekStateChanged);
+					for (int j = 0; j < numDays; j++)
+					{
+						dates[i, j] = new Date(calendar, todayDateValue, CalendarWeekToLocal(firstLoadedWeek + i), monday.AddDays(j));
+						dates[i, j].Brush = monthBrushes[monday.AddDays(j).Month % 2];
+					}
+				}
+
+				if (monday.Month != lastMonth)
+				{
+					lastMonth = monday.Month;
+					CheckBoxItem month = new CheckBoxItem(this, GetMonthYearImage(monday.Month, monday.Year), imageAttributes, monthColors[monday.Month % 2], Orientation.Vertical);
+					month.StateChanged += new EventHandler(monthStateChanged);
+					expanders.Add(month);
+					weeksPerMonth.Add(0);
+				}
+				weeksPerMonth[weeksPerMonth.Count - 1] = (int)weeksPerMonth[weeksPerMonth.Count - 1] + 1;
+			}
+
+			monthExpander = (CheckBoxItem[])expanders.ToArray(typeof(CheckBoxItem));
+			numWeeksPerMonth = (int[])weeksPerMonth.ToArray(typeof(int));
+		}
+
+		/// <summary>
+		/// Places the four navigation buttons of the maximized day at the right of the header.
+		/// </summary>
+		protected void CalculateButtonRects()
+		{
+			int headerHeight = dayGroupExpanderHeight + dayExpanderHeight + horzExpanderPadding;
+			int width = leftButtonImage.Width;
+			int height = leftButtonImage.Height;
+			int y = Math.Max(0, (headerHeight - height) / 2);
+			int x = Width - 4 * (width + 1) - 2;
+
+			leftBtnRect = new Rectangle(x, y, width, height);
+			upBtnRect = new Rectangle(x + width + 1, y, width, height);
+			downBtnRect = new Rectangle(x + 2 * (width + 1), y, width, height);
+			rightBtnRect = new Rectangle(x + 3 * (width + 1), y, width, height);
+		}
+
+		/// <summary>
+		/// Brings the calendar up to today's date and makes today the active date.
+		/// </summary>
+		protected void UpdateToDay()
+		{
+			UpdateTimerTick(this, EventArgs.Empty);
+			if (todayDate != null)
+			{
+				ActiveDate = todayDate;
+			}
+		}
     }
 }

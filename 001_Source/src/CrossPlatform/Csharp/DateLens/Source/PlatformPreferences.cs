@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
-using Utils;
 using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace DateLensApp
