@@ -50,6 +50,7 @@ namespace DateLensApp
 			SetStyle(ControlStyles.Opaque, true);
 			KeyDown += new KeyEventHandler(PlatformKeyDownEventHandler);
 			MouseWheel += new MouseEventHandler(PlatformDateLensControl_MouseWheel);
+			LocationChanged += new EventHandler(resizeEventHandler);
 
 			SizeF baseScaleSize = Form.GetAutoScaleSize(DateLensControl.dayFont1);
 			baseFontCharWidth = baseScaleSize.Width;

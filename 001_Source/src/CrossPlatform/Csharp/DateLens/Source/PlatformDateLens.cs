@@ -283,6 +283,7 @@ namespace DateLensApp
 			this.searchPanel.Name = "searchPanel";
 
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
+			this.AutoScale = false;
 			this.Size = new System.Drawing.Size(242, 273);
 			this.Name = "PlatformDateLens";
 			this.StartPosition = FormStartPosition.CenterScreen;
