@@ -56,6 +56,8 @@ namespace DateLensApp
 		public DoubleScrollBar()
 		{
 			repeatTimer.Tick += new EventHandler(repeatTimer_Tick);
+			// like a scroll bar, a click leaves the keyboard focus (keys, mouse wheel) with the calendar
+			SetStyle(ControlStyles.Selectable, false);
 		}
 
 		/// <summary>
@@ -212,18 +214,6 @@ namespace DateLensApp
 			}
 			g.FillRectangle(PlatformConstants.TROUGH_BRUSH, troughRect);
 
-			if (marks != null)
-			{
-				foreach (int mark in marks)
-				{
-					if (mark >= minimum && mark <= maximum)
-					{
-						int y = (ValueToY(mark) + ValueToY(mark + Extent)) / 2;
-						g.FillRectangle(markBrush, troughRect.X + 2, y - 1, troughRect.Width - 4, 2);
-					}
-				}
-			}
-
 			if (headHeight > 0)
 			{
 				DrawPart(g, new Rectangle(0, thumbRect.Y + headHeight, Width, thumbRect.Height - 2 * headHeight), dragLow && dragHigh);
@@ -233,6 +223,19 @@ namespace DateLensApp
 			else
 			{
 				DrawPart(g, thumbRect, dragLow || dragHigh);
+			}
+
+			// the weeks marked (search matches) show over the thumb too; the hours of a day have none
+			if (marks != null && mode == ModeType.DoubleHeaded)
+			{
+				foreach (int mark in marks)
+				{
+					if (mark >= minimum && mark <= maximum)
+					{
+						int y = (ValueToY(mark) + ValueToY(mark + Extent)) / 2;
+						g.FillRectangle(markBrush, troughRect.X + 2, y - 1, troughRect.Width - 4, 2);
+					}
+				}
 			}
 
 			DrawPart(g, upRect, buttonHeld && heldButton == ScrollButton.Up);

@@ -33,7 +33,7 @@ namespace DateLensApp
 			//This IS a dialog, so we have to use these settings.
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
-			this.ClientSize = new System.Drawing.Size(240, 170);
+			this.ClientSize = new System.Drawing.Size(240, 200);
       
 			//Since we are on Windows, set the tab orders to the correct values.
 			this.SetTabOrder();

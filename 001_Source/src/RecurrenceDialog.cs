@@ -382,7 +382,7 @@ namespace DateLensApp
 			Utils.SelectItem(cmbIntervalDay, PlatformOutlook.GetInstanceString(mnRecurrence.Instance));
 			string strDayOfWeekMask = GetStringDay(mnRecurrence.DayOfWeekMask);
 			Utils.SelectItem(cmbDay, strDayOfWeekMask);
-			string strInterval = mnRecurrence.Instance.ToString();
+			string strInterval = mnRecurrence.Interval.ToString();
 			Utils.SelectItem(cmbIntervalMonthDay, strInterval);
 			txtIntervalMonthDay.Text = strInterval;
 			tabRecurrence.SelectedIndex = tabRecurrence.TabPages.IndexOf(tabMonthly);
@@ -416,6 +416,10 @@ namespace DateLensApp
 			else if (PlatformOutlook.IsWeekEnds(dayOfWeekMask))
 			{
 				strDay = "weekend day";				
+			}
+			else if (dayOfWeekMask == 127)
+			{
+				strDay = "day";
 			}
 			else
 			{
@@ -903,6 +907,10 @@ namespace DateLensApp
 			else if (strDayOfWeekMask == "weekend day")
 			{
 				dayOfWeekMask = 65; // Saturday and Sunday
+			}
+			else if (strDayOfWeekMask == "day")
+			{
+				dayOfWeekMask = 127; // any day
 			}
 			else if (strDayOfWeekMask == "Monday")
 			{

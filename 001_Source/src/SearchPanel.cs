@@ -118,13 +118,13 @@ namespace DateLensApp
 
         public void GoSearch ()
         {
-            bool success = dateLensControl.Select(searchBox.Text, true, DateLensControl.ExpandType.ExpandWhenNoneVisible);
+            bool success = dateLensControl.Select(searchBox.Text.Trim(), true, DateLensControl.ExpandType.ExpandWhenNoneVisible);
 
             if (!success)
             {
                 success = dateLensControl.Select
                     (
-                    searchBox.Text.Trim().Split(new char[]{' '}),
+                    searchBox.Text.Trim().Split(new char[]{' '}, StringSplitOptions.RemoveEmptyEntries),
                     true,
                     DateLensControl.ExpandType.ExpandWhenNoneVisible
                     );
@@ -132,7 +132,7 @@ namespace DateLensApp
                 if (!success)
                 {
                     dateLensControl.Select(
-                        searchBox.Text.Trim().Split(new char[] { ' ' }),
+                        searchBox.Text.Trim().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries),
                         false,
                         DateLensControl.ExpandType.ExpandWhenNoneVisible
                         );

@@ -152,6 +152,37 @@ namespace DateLensApp
 		}
 
 		/// <summary>
+		/// Gets or sets the interaction mode. Leaving the ink modes saves the active date's ink and hides the
+		/// ink collector; entering them loads the active date's ink into it and lays it over the active date.
+		/// </summary>
+		public override DateLensControl.InteractionMode Mode
+		{
+			get {return base.Mode;}
+			set
+			{
+				if (value == DateLensControl.InteractionMode.Outlook && this.interactionMode != DateLensControl.InteractionMode.Outlook)
+				{
+					this.InkCollectorVisible = false;
+					Ink oldInk = inkCollector.Ink.Strokes.Count == 0 ? null : inkCollector.Ink;
+					if (!PlatformUtils.InkEquals(this.GetInk(activeDate.DateTime), oldInk))
+					{
+						this.SetInk(activeDate.DateTime, oldInk);
+					}
+				}
+				bool loadInk = value != DateLensControl.InteractionMode.Outlook && this.interactionMode == DateLensControl.InteractionMode.Outlook;
+				base.Mode = value;
+				if (loadInk)
+				{
+					this.UpdateInkCollector();
+				}
+				if (value != DateLensControl.InteractionMode.Outlook)
+				{
+					this.RelayoutRequest(false);
+				}
+			}
+		}
+
+		/// <summary>
 		/// Gets or sets whether the inkCollector is visible or hidden.
 		/// </summary>
 		public bool InkCollectorVisible
@@ -1114,7 +1145,7 @@ namespace DateLensApp
 			return tmpInk;
 		}
 
-		protected void UpdateInkCollector()
+		public void UpdateInkCollector()
 		{
 			while (inkCollector.CollectingInk)
 			{

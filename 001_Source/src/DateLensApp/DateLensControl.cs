@@ -208,10 +208,12 @@ namespace DateLensApp
 		public RecurrencePattern GetRecurrencePattern(ItemKey oid)
 		{
 			Microsoft.Office.Interop.Outlook.AppointmentItem item = platformOutlook.GetAppointmentFromOid(oid);
+			// Outlook makes an item recurring when its pattern is asked for: ask IsRecurring first
+			bool isRecurring = item.IsRecurring;
 			Microsoft.Office.Interop.Outlook.RecurrencePattern oPattern = platformOutlook.GetRecurrencePattern(item);
 			RecurrencePattern pattern = null;
 
-			if (item.IsRecurring)
+			if (isRecurring)
 			{
 				switch (oPattern.RecurrenceType)
 				{
@@ -783,7 +785,7 @@ namespace DateLensApp
 					{
 						int weekNum = GetWeekNum(dateTime);
 
-						if (weekNum < FirstWeek)
+						if (weekNum < FirstWeek || weekNum > LastWeek)
 						{
 							AnimateScroll(firstWeek, lastWeek, weekNum, weekNum + NumWeeks - 1, refreshCheckboxes, preset);
 						}
@@ -915,7 +917,7 @@ namespace DateLensApp
 
 			ArrayList marks = null;
 
-			if (text == null || (text.Length == 1 && text[0].Equals("")))
+			if (text == null || text.Length == 0 || (text.Length == 1 && text[0].Equals("")))
 			{
 				// ignore empty selection
 

@@ -53,7 +53,7 @@ namespace DateLensApp
 		public static int TEXT_PADDING = 5;
 		public static int MIN_MAXIMIZE_SIZE = 6;
 
-		protected static string splitChars = @"[- .!\n\t\r]+";
+		protected static string splitChars = "[- .!\n\t\r]+";
 		protected static char[] splitCharsArray = null;
 		protected static Pen blackPen = new Pen(Color.Black);
 		protected static Pen selectedPen = new Pen(Color.Yellow);

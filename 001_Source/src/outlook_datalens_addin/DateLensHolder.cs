@@ -82,7 +82,7 @@ namespace DateLensApp
 				return;
 			}
 				//Day Expanders
-			else if( PickCheckBoxItem( weekdayExpander, e.X, e.Y ) )
+			else if( !dayPicker.contains( e.X, e.Y ) && PickCheckBoxItem( weekdayExpander, e.X, e.Y ) )
 			{
 				Invalidate( new Rectangle( weekdayExpander.X, weekdayExpander.Y, weekdayExpander.Width, weekdayExpander.Height));
 				return;

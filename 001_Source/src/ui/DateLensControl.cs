@@ -534,6 +534,8 @@ namespace DateLensApp
 				{
 					Appointment.Resize();
 					Appointment.ShowDetailView();
+					if( Appointment.DetailAppointment != null )
+						OnInteraction(this, new InteractionEventArgs(InteractionEventArgs.InteractionType.MaximizeDetailView));
 				}
 			}
 

@@ -34,7 +34,7 @@ namespace DateLensApp
 			Button btnOkay = new Button();
 			btnOkay.Text = "OK";
 			btnOkay.DialogResult = DialogResult.OK;
-			btnOkay.Bounds = new Rectangle(88, 80, 64, 20);
+			btnOkay.Bounds = new Rectangle(88, 78, 64, 23);
 			this.Controls.Add(btnOkay);
 			this.AcceptButton = btnOkay;
 			this.CancelButton = btnOkay;

@@ -32,6 +32,7 @@ namespace DateLensApp
 
 			SetStyle(ControlStyles.UserPaint, true);
 			SetStyle(ControlStyles.UserMouse, true);
+			SetStyle(ControlStyles.SupportsTransparentBackColor, true);
 			BackColor = Color.Transparent;
 		}
 

@@ -14,6 +14,7 @@ namespace DateLensApp
 		private static Pen pen = new Pen(Color.Black);
 		private static Pen todayPen = new Pen(Color.FromArgb(255, 100, 100));
 
+		private DateLensControl dateLensControl;
 		private Font dayFont;
 		private Rectangle rect;
 		private DayCell[] days = new DayCell[7];
@@ -26,6 +27,7 @@ namespace DateLensApp
 
 		public RadioDayPicker(DateLensControl dateLensControl)
 		{
+			this.dateLensControl = dateLensControl;
 			days[0] = new DayCell(DayOfWeek.Monday, "M");
 			days[1] = new DayCell(DayOfWeek.Tuesday, "T");
 			days[2] = new DayCell(DayOfWeek.Wednesday, "W");
@@ -149,9 +151,12 @@ namespace DateLensApp
 			}
 		}
 
+		/// <summary>
+		/// Whether the point is on the picker, which shows only in the maximized day.
+		/// </summary>
 		public bool contains(int x, int y)
 		{
-			return rect.Contains(x, y);
+			return dateLensControl.FocusDateMaximized && rect.Contains(x, y);
 		}
 
 		public void Draw(Graphics g, Rectangle clipRectangle)

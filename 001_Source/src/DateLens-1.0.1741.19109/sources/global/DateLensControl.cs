@@ -63,6 +63,8 @@ namespace DateLensApp
 							iday =1;
 							fWeekDay = true;
 						}
+						//keep the pattern's days: step from its start to the first one in range
+						startDate = startDate.AddDays((iday - (startDate - pattern.PatternStartDate).Days % iday) % iday);
 						while(startDate<=endDate)
 						{
 							DateTime date = new DateTime(startDate.Year, startDate.Month, startDate.Day, start.Hour, start.Minute, start.Second); 
@@ -90,19 +92,19 @@ namespace DateLensApp
 						iday = pattern.Interval;
 						im = (int)pattern.DayOfWeekMask;
 
-						//back up to the first day of the week (monday)
-						if(startDate.DayOfWeek != DayOfWeek.Sunday)
+						//back up to the first day of the pattern's first week (sunday, as Outlook counts weeks)
+						if(pattern.PatternStartDate.DayOfWeek != DayOfWeek.Sunday)
 						{
-							int val = 1 - ((int)startDate.DayOfWeek);
-							periodStart = startDate.AddDays(val);
+							int val = -((int)pattern.PatternStartDate.DayOfWeek);
+							periodStart = pattern.PatternStartDate.AddDays(val);
 						}
 						else
 						{
-							periodStart = startDate.AddDays(-6);
+							periodStart = pattern.PatternStartDate;
 						}
 						while(periodStart <= endDate){
-							//the mask starts with sunday, which is the last day of the week
-							int offset = 6;
+							//the mask starts with sunday, the first day of the week
+							int offset = 0;
 							for(int l=1;l<=64;l*=2)
 							{
 								//if the day matches
@@ -137,8 +139,8 @@ namespace DateLensApp
 						iday = pattern.Interval;
 						iyear = pattern.DayOfMonth;
 
-						//back up to the first day of the month
-						periodStart = startDate.AddDays(-startDate.Day + 1);
+						//back up to the first day of the pattern's first month
+						periodStart = pattern.PatternStartDate.AddDays(-pattern.PatternStartDate.Day + 1);
 						while(periodStart <= endDate)
 						{
 							//put the date in the correct day of
@@ -176,8 +178,8 @@ namespace DateLensApp
 						iday						=	pattern.Interval;
 						im							=	(int)pattern.DayOfWeekMask;
 
-						//back up to the first day of the month
-						periodStart = startDate.AddDays(-startDate.Day + 1);
+						//back up to the first day of the pattern's first month
+						periodStart = pattern.PatternStartDate.AddDays(-pattern.PatternStartDate.Day + 1);
 					
 						while(periodStart <= endDate)
 						{

@@ -566,6 +566,8 @@ namespace DateLensApp
 			{
 				Appointment.ShowDetailView();
 			}
+			// the form offers Edit (Delete Appointment) while an appointment's detail view shows, New after
+			OnInteraction(this, new InteractionEventArgs(show ? InteractionEventArgs.InteractionType.MaximizeDetailView : InteractionEventArgs.InteractionType.FocusDate));
 			Invalidate();
 		}
 

@@ -35,7 +35,7 @@ namespace DateLensApp
 			foreach (Folder folder in folders)
 			{
 				lstFolders.Items.Add(folder.Path.TrimStart('\\'));
-				if (folder.Path == preferences.CurrentFolder.Path)
+				if (folder.Path.TrimStart('\\') == preferences.CurrentFolder.Path.TrimStart('\\'))
 				{
 					lstFolders.SelectedIndex = lstFolders.Items.Count - 1;
 				}
@@ -45,14 +45,14 @@ namespace DateLensApp
 
 			btnCancel = new System.Windows.Forms.Button();
 			btnCancel.Location = new System.Drawing.Point(80, 170);
-			btnCancel.Size = new System.Drawing.Size(64, 20);
+			btnCancel.Size = new System.Drawing.Size(64, 23);
 			btnCancel.Text = "Cancel";
 			btnCancel.Click += new System.EventHandler(this.btnCancel_Click);
 			this.Controls.Add(btnCancel);
 
 			btnOkay = new System.Windows.Forms.Button();
 			btnOkay.Location = new System.Drawing.Point(160, 170);
-			btnOkay.Size = new System.Drawing.Size(64, 20);
+			btnOkay.Size = new System.Drawing.Size(64, 23);
 			btnOkay.Text = "OK";
 			btnOkay.Click += new System.EventHandler(this.btnOkay_Click);
 			this.Controls.Add(btnOkay);

@@ -57,6 +57,8 @@ namespace DateLensApp
 			this.Update();
 
 			this.dateLensControl.InitializeCalendar(this.platformOutlook, this.dateLensControl.CurrentCalendar);
+			// the ink mode read from the preferences met no appointments yet: the active date's ink is loaded now
+			this.dateLensControl.UpdateInkCollector();
 		}
 
 
@@ -107,6 +109,8 @@ namespace DateLensApp
 		/// </summary>
 		protected override void toolBar_ButtonClick(object sender, System.Windows.Forms.ToolBarButtonClickEventArgs e)
 		{
+			// a click can give the tool bar the focus (Mono); the keys stay with the calendar, as on Windows
+			dateLensControl.Focus();
 			if (e.Button == tbtnFourMonthView)
 				dateLensControl.ViewPreset = DateLensControl.Preset.Year;
 			else
