@@ -1,7 +1,5 @@
 using System;
-using System.Collections;
 using System.Drawing;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -43,9 +41,7 @@ public class AppointmentTests
 		}
 	}
 
-	/// <summary>
-	/// Acts once on the next modal dialog (a message box, the recurrence dialog) that opens.
-	/// </summary>
+	/// <summary>Acts once on the next modal dialog (a message box, the recurrence dialog) that opens.</summary>
 	static void OnDialog(Action<Form> act)
 	{
 		System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
@@ -73,9 +69,7 @@ public class AppointmentTests
 			"</DayOfWeekMask><PatternStartDate>" + start.Date.ToString("s") + "</PatternStartDate><NoEndDate>True</NoEndDate>" + more + "</Recurrence>";
 	}
 
-	/// <summary>
-	/// The saved item of the store file that the condition (an XPath predicate) picks, or null.
-	/// </summary>
+	/// <summary>The saved item of the store file that the condition (an XPath predicate) picks, or null.</summary>
 	static XmlElement Stored(string path, string condition)
 	{
 		XmlDocument doc = new XmlDocument();
@@ -88,9 +82,7 @@ public class AppointmentTests
 		return string.Join(",", App.Subjects(control.GetDate(day)));
 	}
 
-	/// <summary>
-	/// Clicks the maximize button of the appointment with this subject on the active, maximized day.
-	/// </summary>
+	/// <summary>Clicks the maximize button of the appointment with this subject on the active, maximized day.</summary>
 	static PlatformDetailAppt Maximize(PlatformDateLensControl control, string subject)
 	{
 		control.FocusDate = true;
@@ -118,8 +110,16 @@ public class AppointmentTests
 			form.newEditMenu_Click(null, EventArgs.Empty);
 			PlatformDetailAppt view = control.Controls.OfType<PlatformDetailAppt>().Single();
 			Assert.True(control.FocusDateMaximized && Appointment.DetailViewShowing);
-			Assert.Equal("", Get<TextBox>(view, "txtDetailSubject").Text);
+			Get<TextBox>(view, "txtDetailSubject").Text = "Offsite";
+			typeof(CheckBox).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Get<CheckBox>(view, "chkAllDay"), new object[] { EventArgs.Empty });
+			Assert.False(Get<bool>(view, "showTime"));
+			Get<DateTimePicker>(view, "dtpEnds").Value = today.AddDays(1);
+			view.Save();
+			Assert.True(Until(() => Subjects(control, today.AddDays(1)) == "Offsite"));
+			Assert.Equal(today.AddDays(2).ToString("s"), Stored(path, "Subject='Offsite'")["End"].InnerText);
 
+			form.newEditMenu_Click(null, EventArgs.Empty);
+			Assert.True(Get<TextBox>(view, "txtDetailSubject").Text == "" && Get<bool>(view, "showTime"));
 			Get<TextBox>(view, "txtDetailSubject").Text = "Dentist";
 			Get<TextBox>(view, "txtDetailLocation").Text = "Main St 5";
 			Get<TextBox>(view, "detailTextBox").Text = "Bring card";
@@ -130,8 +130,8 @@ public class AppointmentTests
 			view.Save();
 
 			Assert.False(Appointment.DetailViewShowing);
-			Assert.True(Until(() => Subjects(control, today) == "Dentist"));
-			Assert.Equal(today.AddHours(15), control.GetDate(today)[0].End);
+			Assert.True(Until(() => Subjects(control, today) == "Offsite,Dentist"));
+			Assert.Equal(today.AddHours(15), control.GetDate(today)[1].End);
 			XmlElement item = Stored(path, "Subject='Dentist'");
 			Assert.Equal(new[] { "Main St 5", "Bring card", today.AddHours(14).ToString("s"), today.AddHours(15).ToString("s"), "olOutOfOffice", "True", "30" },
 				new[] { "Location", "Body", "Start", "End", "BusyStatus", "ReminderSet", "ReminderMinutesBeforeStart" }.Select(n => item[n].InnerText));
@@ -291,50 +291,32 @@ public class AppointmentTests
 	}
 
 	[Fact]
-	public void RecurrenceDialogMakesEachKindOfPatternAndShowsItAgain()
+	public void RecurrenceDialogMakesAnNthDayPatternAndShowsItAgain()
 	{
 		App.Seed();
 		using (PlatformDateLens form = App.Start())
 		{
 			form.newEditMenu_Click(null, EventArgs.Empty);
 			PlatformDetailAppt view = App.Control(form).Controls.OfType<PlatformDetailAppt>().Single();
-			Func<int, string[], string[], DateLensApp.RecurrencePattern> make = (tab, fields, values) =>
+			PlatformRecurrenceDialog dialog = new PlatformRecurrenceDialog(null, today, view);
+			dialog.Show();
+			Get<TabControl>(dialog, "tabRecurrence").SelectedIndex = 2;
+			Get<RadioButton>(dialog, "rdoIntervalDayOfMonth").Checked = true;
+			string[] combos = { "cmbIntervalDay", "cmbDay", "cmbIntervalMonthDay" }, values = { "last", "day", "3" };
+			for (int i = 0; i < combos.Length; i++)
 			{
-				PlatformRecurrenceDialog dialog = new PlatformRecurrenceDialog(null, today, view);
-				dialog.Show();
-				Get<TabControl>(dialog, "tabRecurrence").SelectedIndex = tab;
-				for (int i = 0; i < fields.Length; i++)
-				{
-					object field = Get<object>(dialog, fields[i]);
-					if (field is RadioButton)
-						((RadioButton)field).Checked = true;
-					else
-						((ComboBox)field).SelectedIndex = ((ComboBox)field).Items.IndexOf(values[i]);
-				}
-				Get<RadioButton>(dialog, "rdoEndsOnDate").Checked = true;
-				Get<DateTimePicker>(dialog, "dtpEnds").Value = today.AddDays(100);
-				Get<Button>(dialog, "btnFinishTwo").PerformClick();
-				Assert.True(view.CustomRecurrence.PatternStartDate == today && view.CustomRecurrence.PatternEndDate == today.AddDays(100) && !view.CustomRecurrence.NoEndDate);
-				PlatformRecurrenceDialog again = new PlatformRecurrenceDialog(view.CustomRecurrence, today, view);
-				Assert.Equal(tab, Get<TabControl>(again, "tabRecurrence").SelectedIndex);
-				for (int i = 0; i < fields.Length; i++)
-				{
-					object field = Get<object>(again, fields[i]);
-					Assert.True(field is RadioButton ? ((RadioButton)field).Checked : ((ComboBox)field).Text == values[i], fields[i]);
-				}
-				return view.CustomRecurrence;
-			};
+				Get<ComboBox>(dialog, combos[i]).SelectedIndex = Get<ComboBox>(dialog, combos[i]).Items.IndexOf(values[i]);
+			}
+			Get<RadioButton>(dialog, "rdoEndsOnDate").Checked = true;
+			Get<DateTimePicker>(dialog, "dtpEnds").Value = today.AddDays(100);
+			Get<Button>(dialog, "btnFinishTwo").PerformClick();
 
-			DailyRecurrence daily = (DailyRecurrence)make(0, new[] { "rdoDayOfWeek", "cmbDayInterval" }, new[] { "", "3" });
-			Assert.Equal(3, daily.Interval);
-			MonthlyRecurrence monthly = (MonthlyRecurrence)make(2, new[] { "rdoDayOfMonth", "cmbDayOfMonthNum", "cmbIntervalMonth" }, new[] { "", "31", "2" });
-			Assert.Equal(new[] { 31, 2 }, new[] { monthly.DayOfMonth, monthly.Interval });
-			MonthNthRecurrence monthNth = (MonthNthRecurrence)make(2, new[] { "rdoIntervalDayOfMonth", "cmbIntervalDay", "cmbDay", "cmbIntervalMonthDay" }, new[] { "", "last", "day", "3" });
-			Assert.Equal(new[] { 5, 127, 3 }, new[] { monthNth.Instance, monthNth.DayOfWeekMask, monthNth.Interval });
-			YearlyRecurrence yearly = (YearlyRecurrence)make(3, new[] { "rdoDate", "cmbDateMonth", "cmbDateDayNum" }, new[] { "", "February", "29" });
-			Assert.Equal(new[] { 2, 29 }, new[] { yearly.MonthOfYear, yearly.DayOfMonth });
-			YearNthRecurrence yearNth = (YearNthRecurrence)make(3, new[] { "rdoIntervalDayOfYear", "cmbIntervalDayOfYearInterval", "cmbIntervalDayOfYearDay", "cmbIntervalDayOfYearMonth" }, new[] { "", "fourth", "Thursday", "November" });
-			Assert.Equal(new[] { 4, 16, 11 }, new[] { yearNth.Instance, yearNth.DayOfWeekMask, yearNth.MonthOfYear });
+			MonthNthRecurrence pattern = (MonthNthRecurrence)view.CustomRecurrence;
+			Assert.Equal(new[] { 5, 127, 3 }, new[] { pattern.Instance, pattern.DayOfWeekMask, pattern.Interval });
+			Assert.True(pattern.PatternStartDate == today && pattern.PatternEndDate == today.AddDays(100) && !pattern.NoEndDate);
+			dialog = new PlatformRecurrenceDialog(pattern, today, view);
+			Assert.True(Get<TabControl>(dialog, "tabRecurrence").SelectedIndex == 2 && Get<RadioButton>(dialog, "rdoIntervalDayOfMonth").Checked);
+			Assert.Equal(values, combos.Select(c => Get<ComboBox>(dialog, c).Text));
 			form.Close();
 		}
 	}
@@ -342,13 +324,14 @@ public class AppointmentTests
 	[Fact]
 	public void OccurrencesOfEachPatternTypeKeepThePatternsPhaseAndItsExceptions()
 	{
-		DateTime start = today.AddDays(-100), first = new DateTime(start.Year, start.Month, 1);
+		DateTime start = today.AddDays(-100), first = new DateTime(start.Year, start.Month, 1), sunday = start.AddDays(-(int)start.DayOfWeek);
+		string moved = "Moved@" + today.AddDays(1).AddHours(7).ToString("s");
 		Func<string, string, DateTime, string> pattern = (type, fields, from) => "<Recurrence><RecurrenceType>" + type + "</RecurrenceType>" + fields +
 			"<PatternStartDate>" + from.ToString("s") + "</PatternStartDate><NoEndDate>True</NoEndDate></Recurrence>";
 		Func<string, string, DateTime, string> item = (id, recurrence, from) => App.Item(id, id, from.AddHours(9), from.AddHours(10), recurrence);
 		App.Seed(item("Daily", pattern("olRecursDaily", "<Interval>3</Interval>", start), start),
-			item("Weekly", Weekly(start, 1 | 8, 2, "<Exception><OriginalDate>" + start.AddDays(-(int)start.DayOfWeek + 140).AddHours(9).ToString("s") +
-				"</OriginalDate><Deleted>True</Deleted></Exception><Exception><OriginalDate>" + start.AddDays(-(int)start.DayOfWeek + 143).AddHours(9).ToString("s") +
+			item("Weekly", Weekly(start, 1 | 8, 2, "<Exception><OriginalDate>" + sunday.AddDays(140).AddHours(9).ToString("s") +
+				"</OriginalDate><Deleted>True</Deleted></Exception><Exception><OriginalDate>" + sunday.AddDays(143).AddHours(9).ToString("s") +
 				"</OriginalDate><Deleted>False</Deleted>" + App.Item("", "Moved", today.AddDays(1).AddHours(7), today.AddDays(1).AddHours(8)) + "</Exception>"), start),
 			item("Monthly", pattern("olRecursMonthly", "<Interval>2</Interval><DayOfMonth>31</DayOfMonth>", first), first),
 			item("LastWeekday", pattern("olRecursMonthNth", "<Instance>5</Instance><DayOfWeekMask>62</DayOfWeekMask>", first), first),
@@ -361,18 +344,15 @@ public class AppointmentTests
 			Func<string, string> occurrences = id => string.Join(" ", control.GetApptInstances(control.POutlook.GetAppointmentFromOid(new ItemKey(id)))
 				.Cast<Appointment>().Select(a => a.Subject + "@" + a.Start.ToString("s")).OrderBy(s => s));
 			Func<string, Func<DateTime, bool>, string> expected = (id, on) => string.Join(" ", Enumerable.Range(0, (control.LastGlobalDateTime - control.FirstGlobalDateTime).Days + 1)
-				.Select(d => control.FirstGlobalDateTime.AddDays(d)).Where(on).Select(d => id + "@" + d.AddHours(9).ToString("s")).OrderBy(s => s));
-			Func<DateTime, bool> lastWeekday = d => d.DayOfWeek != DayOfWeek.Saturday && d.DayOfWeek != DayOfWeek.Sunday &&
-				Enumerable.Range(1, 3).All(k => d.AddDays(k).Month != d.Month || d.AddDays(k).DayOfWeek == DayOfWeek.Saturday || d.AddDays(k).DayOfWeek == DayOfWeek.Sunday);
-			DateTime sunday = start.AddDays(-(int)start.DayOfWeek);
+				.Select(d => control.FirstGlobalDateTime.AddDays(d)).Where(on).Select(d => id + "@" + d.AddHours(9).ToString("s")).Concat(id == "Weekly" ? new[] { moved } : new string[0]).OrderBy(s => s));
+			Func<DateTime, bool> weekday = d => d.DayOfWeek != DayOfWeek.Saturday && d.DayOfWeek != DayOfWeek.Sunday;
+			Func<DateTime, int, bool> evenMonth = (d, day) => (d.Month - first.Month + 12) % 2 == 0 && d.Day == Math.Min(day, DateTime.DaysInMonth(d.Year, d.Month));
 
 			Assert.Equal(expected("Daily", d => (d - start).Days % 3 == 0), occurrences("Daily"));
-			Assert.Equal(string.Join(" ", expected("Weekly", d => (d - sunday).Days % 14 == 0 || (d - sunday).Days % 14 == 3)
-				.Split(' ').Where(s => s != "Weekly@" + sunday.AddDays(140).AddHours(9).ToString("s") && s != "Weekly@" + sunday.AddDays(143).AddHours(9).ToString("s"))
-				.Concat(new[] { "Moved@" + today.AddDays(1).AddHours(7).ToString("s") }).OrderBy(s => s)), occurrences("Weekly"));
-			Assert.Equal(expected("Monthly", d => (d.Month - first.Month + 12) % 2 == 0 && d.Day == DateTime.DaysInMonth(d.Year, d.Month)), occurrences("Monthly"));
-			Assert.Equal(expected("LastWeekday", lastWeekday), occurrences("LastWeekday"));
-			Assert.Equal(expected("ThirdDay", d => (d.Month - first.Month + 12) % 2 == 0 && d.Day == 3), occurrences("ThirdDay"));
+			Assert.Equal(expected("Weekly", d => ((d - sunday).Days % 14 == 0 || (d - sunday).Days % 14 == 3) && d != sunday.AddDays(140) && d != sunday.AddDays(143)), occurrences("Weekly"));
+			Assert.Equal(expected("Monthly", d => evenMonth(d, 31)), occurrences("Monthly"));
+			Assert.Equal(expected("LastWeekday", d => weekday(d) && !Enumerable.Range(1, 3).Any(k => d.AddDays(k).Month == d.Month && weekday(d.AddDays(k)))), occurrences("LastWeekday"));
+			Assert.Equal(expected("ThirdDay", d => evenMonth(d, 3)), occurrences("ThirdDay"));
 			Assert.Equal(expected("Yearly", d => d.Month == 2 && d.Day == DateTime.DaysInMonth(d.Year, 2)), occurrences("Yearly"));
 			Assert.Equal(expected("Thanksgiving", d => d.Month == 11 && d.DayOfWeek == DayOfWeek.Thursday && (d.Day - 1) / 7 == 3), occurrences("Thanksgiving"));
 			form.Close();

@@ -78,11 +78,11 @@ public class InkTests
 	}
 
 	/// <summary>
-	/// Focuses today in an ink mode and writes one stroke across the ink area.
+	/// Focuses today in Ink mode and writes one stroke across the ink area.
 	/// </summary>
-	static void DrawOnToday(PlatformDateLensControl control, Mode mode)
+	static void DrawOnToday(PlatformDateLensControl control)
 	{
-		control.Mode = mode;
+		control.Mode = Mode.Ink;
 		control.FocusDate = true;
 		Settle(control);
 		Rectangle r = InputRect(control);
@@ -101,7 +101,7 @@ public class InkTests
 		Ink drawn;
 		using (PlatformDateLens form = Start(out PlatformDateLensControl control))
 		{
-			DrawOnToday(control, Mode.Ink);
+			DrawOnToday(control);
 			control.ActiveDate = control.GetDate(Today.AddDays(7));
 
 			drawn = control.GetInk(Today);
@@ -129,7 +129,7 @@ public class InkTests
 		using (PlatformDateLens form = Start(out PlatformDateLensControl control))
 		{
 			InkOverlay overlay = Overlay(control);
-			DrawOnToday(control, Mode.Ink);
+			DrawOnToday(control);
 			control.Mode = Mode.Outlook;
 
 			Assert.Equal(IntPtr.Zero, overlay.Handle);
@@ -185,7 +185,7 @@ public class InkTests
 			InkOverlay overlay = Overlay(control);
 			control.HomeViewPreset = DateLensControl.Preset.Month;
 			control.HomeView();
-			DrawOnToday(control, Mode.Ink);
+			DrawOnToday(control);
 			Rectangle drawnIn = InputRect(control);
 			Ink ink = overlay.Ink;
 
@@ -198,14 +198,13 @@ public class InkTests
 			Rectangle shownIn = InputRect(control);
 			Assert.NotEqual(drawnIn.Height, shownIn.Height);
 			float scale = (float)shownIn.Height / drawnIn.Height;
-			Point start = At(drawnIn, 0.2, 0.3), end = At(drawnIn, 0.8, 0.3);
-			Point[] points = ink.Strokes[0].GetPoints();
-			foreach (Point[] pair in new[] { new[] { start, points[0] }, new[] { end, points.Last() } })
+			Point[] drawnAt = { At(drawnIn, 0.2, 0.3), At(drawnIn, 0.8, 0.3) };
+			Point[] shown = { ink.Strokes[0].GetPoints().First(), ink.Strokes[0].GetPoints().Last() };
+			for (int i = 0; i < 2; i++)
 			{
-				Point shown = pair[1];
-				overlay.Renderer.InkSpaceToPixel(control.Handle, ref shown);
-				Assert.InRange(shown.X, shownIn.X + (pair[0].X - drawnIn.X) * scale - 1, shownIn.X + (pair[0].X - drawnIn.X) * scale + 1);
-				Assert.InRange(shown.Y, shownIn.Y + (pair[0].Y - drawnIn.Y) * scale - 1, shownIn.Y + (pair[0].Y - drawnIn.Y) * scale + 1);
+				overlay.Renderer.InkSpaceToPixel(control.Handle, ref shown[i]);
+				Assert.InRange(shown[i].X - shownIn.X, (drawnAt[i].X - drawnIn.X) * scale - 1, (drawnAt[i].X - drawnIn.X) * scale + 1);
+				Assert.InRange(shown[i].Y - shownIn.Y, (drawnAt[i].Y - drawnIn.Y) * scale - 1, (drawnAt[i].Y - drawnIn.Y) * scale + 1);
 			}
 		}
 	}
@@ -216,7 +215,7 @@ public class InkTests
 		App.Seed();
 		using (PlatformDateLens form = Start(out PlatformDateLensControl control))
 		{
-			DrawOnToday(control, Mode.Ink);
+			DrawOnToday(control);
 			control.ActiveDate = control.GetDate(Today.AddDays(1));
 			control.FocusDate = false;
 			Date date = control.GetDate(Today);
@@ -233,19 +232,10 @@ public class InkTests
 				Item day = ((Item[])Field(control, typeof(DateLensControl), "days"))[date.DayNum];
 				Item week = ((Item[])Field(control, typeof(DateLensControl), "weeks"))[control.LocalWeekToGlobal(date.WeekNum)];
 				Rectangle cell = new Rectangle(day.X, week.Y, day.Width, week.Height);
-				int inside = 0;
-				for (int x = 0; x < with.Width; x++)
-				{
-					for (int y = 0; y < with.Height; y++)
-					{
-						if (with.GetPixel(x, y) != without.GetPixel(x, y))
-						{
-							Assert.True(cell.Contains(x, y), preset + ": ink at " + x + "," + y + " outside " + cell);
-							inside++;
-						}
-					}
-				}
-				Assert.True(inside > 20, preset + ": " + inside + " ink pixels");
+				Point[] inkPixels = (from x in Enumerable.Range(0, with.Width) from y in Enumerable.Range(0, with.Height)
+					where with.GetPixel(x, y) != without.GetPixel(x, y) select new Point(x, y)).ToArray();
+				Assert.True(inkPixels.Length > 20, preset + ": " + inkPixels.Length + " ink pixels");
+				Assert.All(inkPixels, p => Assert.True(cell.Contains(p), preset + ": ink at " + p + " outside " + cell));
 			}
 		}
 	}

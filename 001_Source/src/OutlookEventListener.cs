@@ -45,6 +45,12 @@ namespace DateLensApp
         // This event handler is invoked when an AppointmentItem is deleted.
         public void Items_ItemRemove()
         {
+            dateLensControl.DLCInvoker.Invoke(new MethodCallInvoker(this.RecordDeleted));
+        }
+
+        // The search for the deleted record walks the dates: it runs on the control's thread, which changes them.
+        private void RecordDeleted(object[] args)
+        {
             dateLensControl.HandleRecordDeleted();
         }
     }

@@ -1108,7 +1108,7 @@ namespace DateLensApp
 			chkAllDay.Text = "All Day Appt";
 			chkAllDay.Size = new Size(TABAPPT_FIELD_WIDTH, TABPAGE_FIELD_HEIGHT );
 			chkAllDay.Location = new Point(TABAPPT_LABEL_WIDTH, cmbEnds.Bottom + TABPAGE_CMPNT_YOFFSET);
-			chkAllDay.CheckStateChanged += new EventHandler (this.chkAllDay_CheckStateChanged);
+			chkAllDay.CheckedChanged += new EventHandler (this.chkAllDay_CheckStateChanged);
 			this.tabAppointment.Controls.Add(chkAllDay);
 
 			FillInTabAppointmentFields();
