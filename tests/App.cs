@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using DateLensApp;
 using Xunit;
@@ -69,5 +71,77 @@ static class App
 	public static string ProgramFile(string name)
 	{
 		return Path.GetDirectoryName(typeof(PlatformDateLens).Assembly.GetModules()[0].FullyQualifiedName) + "\\" + name;
+	}
+
+	/// <summary>
+	/// Runs the window's messages until the condition holds (or five seconds pass); tells whether it held.
+	/// </summary>
+	public static bool Until(Func<bool> done)
+	{
+		DateTime end = DateTime.Now.AddSeconds(5);
+		while (!done() && DateTime.Now < end)
+		{
+			Application.DoEvents();
+			Thread.Sleep(20);
+		}
+		return done();
+	}
+
+	/// <summary>
+	/// A non-public instance field of the object, declared by its class or a base class.
+	/// </summary>
+	public static T Field<T>(object o, string name)
+	{
+		return (T)FindField(o, name).GetValue(o);
+	}
+
+	/// <summary>
+	/// Sets a non-public instance field of the object, declared by its class or a base class.
+	/// </summary>
+	public static void SetField(object o, string name, object value)
+	{
+		FindField(o, name).SetValue(o, value);
+	}
+
+	/// <summary>
+	/// The non-public instance field of that name that the object's class or its nearest base class declares.
+	/// </summary>
+	static FieldInfo FindField(object o, string name)
+	{
+		for (Type type = o.GetType(); type != null; type = type.BaseType)
+		{
+			FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
+			if (field != null)
+			{
+				return field;
+			}
+		}
+		throw new MissingFieldException(o.GetType().FullName, name);
+	}
+
+	/// <summary>
+	/// Raises a control's On... event method (declared by Control or a subclass), as Windows Forms does for the input it gets.
+	/// </summary>
+	public static void Raise(Control control, string method, EventArgs e)
+	{
+		for (Type type = control.GetType(); type != null; type = type.BaseType)
+		{
+			MethodInfo on = type.GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			if (on != null)
+			{
+				on.Invoke(control, new object[] { e });
+				return;
+			}
+		}
+		throw new MissingMethodException(control.GetType().FullName, method);
+	}
+
+	/// <summary>
+	/// The recurrence of a weekly pattern from the start's date on, with no end, on the days of the mask.
+	/// </summary>
+	public static string Weekly(DateTime start, int mask, int interval = 1, string more = "")
+	{
+		return "<Recurrence><RecurrenceType>olRecursWeekly</RecurrenceType><Interval>" + interval + "</Interval><DayOfWeekMask>" + mask +
+			"</DayOfWeekMask><PatternStartDate>" + start.Date.ToString("s") + "</PatternStartDate><NoEndDate>True</NoEndDate>" + more + "</Recurrence>";
 	}
 }

@@ -1,8 +1,6 @@
 using System;
 using System.Drawing;
 using System.Linq;
-using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 using DateLensApp;
@@ -16,29 +14,6 @@ public class AppointmentTests
 	public AppointmentTests()
 	{
 		Appointment.ResetDetailAppointment();
-	}
-
-	static bool Until(Func<bool> done)
-	{
-		DateTime end = DateTime.Now.AddSeconds(5);
-		while (!done() && DateTime.Now < end)
-		{
-			System.Windows.Forms.Application.DoEvents();
-			Thread.Sleep(20);
-		}
-		return done();
-	}
-
-	static T Get<T>(object o, string name)
-	{
-		for (Type type = o.GetType(); ; type = type.BaseType)
-		{
-			FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
-			if (field != null)
-			{
-				return (T)field.GetValue(o);
-			}
-		}
 	}
 
 	/// <summary>Acts once on the next modal dialog (a message box, the recurrence dialog) that opens.</summary>
@@ -61,12 +36,6 @@ public class AppointmentTests
 	static void Answer(string button)
 	{
 		OnDialog(box => box.Controls.OfType<Button>().Single(b => b.Text.Replace("&", "") == button).PerformClick());
-	}
-
-	static string Weekly(DateTime start, int mask, int interval = 1, string more = "")
-	{
-		return "<Recurrence><RecurrenceType>olRecursWeekly</RecurrenceType><Interval>" + interval + "</Interval><DayOfWeekMask>" + mask +
-			"</DayOfWeekMask><PatternStartDate>" + start.Date.ToString("s") + "</PatternStartDate><NoEndDate>True</NoEndDate>" + more + "</Recurrence>";
 	}
 
 	/// <summary>The saved item of the store file that the condition (an XPath predicate) picks, or null.</summary>
@@ -110,27 +79,27 @@ public class AppointmentTests
 			form.newEditMenu_Click(null, EventArgs.Empty);
 			PlatformDetailAppt view = control.Controls.OfType<PlatformDetailAppt>().Single();
 			Assert.True(control.FocusDateMaximized && Appointment.DetailViewShowing);
-			Get<TextBox>(view, "txtDetailSubject").Text = "Offsite";
-			typeof(CheckBox).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Get<CheckBox>(view, "chkAllDay"), new object[] { EventArgs.Empty });
-			Assert.False(Get<bool>(view, "showTime"));
-			Get<DateTimePicker>(view, "dtpEnds").Value = today.AddDays(1);
+			App.Field<TextBox>(view, "txtDetailSubject").Text = "Offsite";
+			App.Raise(App.Field<CheckBox>(view, "chkAllDay"), "OnClick", EventArgs.Empty);
+			Assert.False(App.Field<bool>(view, "showTime"));
+			App.Field<DateTimePicker>(view, "dtpEnds").Value = today.AddDays(1);
 			view.Save();
-			Assert.True(Until(() => Subjects(control, today.AddDays(1)) == "Offsite"));
+			Assert.True(App.Until(() => Subjects(control, today.AddDays(1)) == "Offsite"));
 			Assert.Equal(today.AddDays(2).ToString("s"), Stored(path, "Subject='Offsite'")["End"].InnerText);
 
 			form.newEditMenu_Click(null, EventArgs.Empty);
-			Assert.True(Get<TextBox>(view, "txtDetailSubject").Text == "" && Get<bool>(view, "showTime"));
-			Get<TextBox>(view, "txtDetailSubject").Text = "Dentist";
-			Get<TextBox>(view, "txtDetailLocation").Text = "Main St 5";
-			Get<TextBox>(view, "detailTextBox").Text = "Bring card";
-			Get<ComboBox>(view, "cmbStarts").SelectedIndex = 28;
-			Get<ComboBox>(view, "cmbStatus").SelectedIndex = (int)OlBusyStatus.olOutOfOffice;
-			Get<CheckBox>(view, "chkReminder").Checked = true;
-			Get<TextBox>(view, "txtRemTime").Text = "30";
+			Assert.True(App.Field<TextBox>(view, "txtDetailSubject").Text == "" && App.Field<bool>(view, "showTime"));
+			App.Field<TextBox>(view, "txtDetailSubject").Text = "Dentist";
+			App.Field<TextBox>(view, "txtDetailLocation").Text = "Main St 5";
+			App.Field<TextBox>(view, "detailTextBox").Text = "Bring card";
+			App.Field<ComboBox>(view, "cmbStarts").SelectedIndex = 28;
+			App.Field<ComboBox>(view, "cmbStatus").SelectedIndex = (int)OlBusyStatus.olOutOfOffice;
+			App.Field<CheckBox>(view, "chkReminder").Checked = true;
+			App.Field<TextBox>(view, "txtRemTime").Text = "30";
 			view.Save();
 
 			Assert.False(Appointment.DetailViewShowing);
-			Assert.True(Until(() => Subjects(control, today) == "Offsite,Dentist"));
+			Assert.True(App.Until(() => Subjects(control, today) == "Offsite,Dentist"));
 			Assert.Equal(today.AddHours(15), control.GetDate(today)[1].End);
 			XmlElement item = Stored(path, "Subject='Dentist'");
 			Assert.Equal(new[] { "Main St 5", "Bring card", today.AddHours(14).ToString("s"), today.AddHours(15).ToString("s"), "olOutOfOffice", "True", "30" },
@@ -143,41 +112,41 @@ public class AppointmentTests
 	public void MaximizingAnAppointmentEditsItAndSavesOneOccurrenceOrTheSeries()
 	{
 		string path = App.Seed(App.Item("A1", "Budget", today.AddHours(10), today.AddHours(11)),
-			App.Item("A2", "Standup", today.AddDays(-14).AddHours(9), today.AddDays(-14).AddHours(9.5), Weekly(today.AddDays(-14), 1 << (int)today.DayOfWeek)));
+			App.Item("A2", "Standup", today.AddDays(-14).AddHours(9), today.AddDays(-14).AddHours(9.5), App.Weekly(today.AddDays(-14), 1 << (int)today.DayOfWeek)));
 		using (PlatformDateLens form = App.Start())
 		{
 			PlatformDateLensControl control = App.Control(form);
 			PlatformDetailAppt view = Maximize(control, "Standup");
 			Assert.Equal("Edit", form.Menu.MenuItems[0].Text);
 			Assert.Equal("Delete Appointment", form.Menu.MenuItems[0].MenuItems[0].Text);
-			Assert.Equal("Standup", Get<TextBox>(view, "txtDetailSubject").Text);
-			Assert.True(view.ShowRadioButtons && Get<RadioButton>(view, "rdoInstance").Checked);
+			Assert.Equal("Standup", App.Field<TextBox>(view, "txtDetailSubject").Text);
+			Assert.True(view.ShowRadioButtons && App.Field<RadioButton>(view, "rdoInstance").Checked);
 
-			Get<TextBox>(view, "txtDetailSubject").Text = "Standup (room 2)";
-			Get<ComboBox>(view, "cmbStarts").SelectedIndex = 24;
+			App.Field<TextBox>(view, "txtDetailSubject").Text = "Standup (room 2)";
+			App.Field<ComboBox>(view, "cmbStarts").SelectedIndex = 24;
 			view.Save();
-			Assert.True(Until(() => Subjects(control, today) == "Budget,Standup (room 2)"), Subjects(control, today));
+			Assert.True(App.Until(() => Subjects(control, today) == "Budget,Standup (room 2)"), Subjects(control, today));
 			Assert.Equal("Standup", Subjects(control, today.AddDays(7)));
 			XmlElement exception = (XmlElement)Stored(path, "@EntryID='A2'").SelectSingleNode("Recurrence/Exception");
 			Assert.Equal(today.AddHours(9).ToString("s"), exception["OriginalDate"].InnerText);
 			Assert.Equal(today.AddHours(12.5).ToString("s"), exception["AppointmentItem"]["End"].InnerText);
 
 			view = Maximize(control, "Standup (room 2)");
-			Get<RadioButton>(view, "rdoSeries").Checked = true;
-			Assert.Equal("Standup", Get<TextBox>(view, "txtDetailSubject").Text);
-			Get<TextBox>(view, "txtDetailSubject").Text = "Scrum";
-			Get<ComboBox>(view, "cmbStarts").SelectedIndex = 16;
+			App.Field<RadioButton>(view, "rdoSeries").Checked = true;
+			Assert.Equal("Standup", App.Field<TextBox>(view, "txtDetailSubject").Text);
+			App.Field<TextBox>(view, "txtDetailSubject").Text = "Scrum";
+			App.Field<ComboBox>(view, "cmbStarts").SelectedIndex = 16;
 			view.Save();
-			Assert.True(Until(() => Subjects(control, today.AddDays(7)) == "Scrum"));
+			Assert.True(App.Until(() => Subjects(control, today.AddDays(7)) == "Scrum"));
 			Assert.Equal(today.AddDays(7).AddHours(8), control.GetDate(today.AddDays(7))[0].Start);
 			Assert.Equal("Budget,Standup (room 2)", Subjects(control, today));
 			Assert.Equal(today.AddDays(-14).AddHours(8).ToString("s"), Stored(path, "@EntryID='A2'")["Start"].InnerText);
 
 			view = Maximize(control, "Budget");
-			Assert.Equal(0, Get<ComboBox>(view, "cmbOccurs").SelectedIndex);
-			Get<TextBox>(view, "txtDetailSubject").Text = "Budget review";
+			Assert.Equal(0, App.Field<ComboBox>(view, "cmbOccurs").SelectedIndex);
+			App.Field<TextBox>(view, "txtDetailSubject").Text = "Budget review";
 			view.Save();
-			Assert.True(Until(() => Stored(path, "@EntryID='A1'")["Subject"].InnerText == "Budget review"));
+			Assert.True(App.Until(() => Stored(path, "@EntryID='A1'")["Subject"].InnerText == "Budget review"));
 			Assert.Null(Stored(path, "@EntryID='A1'")["Recurrence"]);
 			form.Close();
 		}
@@ -187,26 +156,26 @@ public class AppointmentTests
 	public void DeleteRemovesAnAppointmentAfterConfirmingAndAnOccurrenceOrTheWholeSeries()
 	{
 		string path = App.Seed(App.Item("A1", "Budget", today.AddHours(10), today.AddHours(11)),
-			App.Item("A2", "Standup", today.AddDays(-14).AddHours(9), today.AddDays(-14).AddHours(9.5), Weekly(today.AddDays(-14), 1 << (int)today.DayOfWeek)));
+			App.Item("A2", "Standup", today.AddDays(-14).AddHours(9), today.AddDays(-14).AddHours(9.5), App.Weekly(today.AddDays(-14), 1 << (int)today.DayOfWeek)));
 		using (PlatformDateLens form = App.Start())
 		{
 			PlatformDateLensControl control = App.Control(form);
 			Maximize(control, "Budget");
 			Answer("Yes");
 			form.deleteMenu_Click(null, EventArgs.Empty);
-			Assert.True(Until(() => Subjects(control, today) == "Standup"));
+			Assert.True(App.Until(() => Subjects(control, today) == "Standup"));
 			Assert.Null(Stored(path, "@EntryID='A1'"));
 			Assert.Equal("New", form.Menu.MenuItems[0].Text);
 
 			Answer("No");
-			Get<Button>(Maximize(control, "Standup"), "btnDelete").PerformClick();
-			Assert.True(Until(() => Subjects(control, today) == "" && Subjects(control, today.AddDays(7)) == "Standup"));
+			App.Field<Button>(Maximize(control, "Standup"), "btnDelete").PerformClick();
+			Assert.True(App.Until(() => Subjects(control, today) == "" && Subjects(control, today.AddDays(7)) == "Standup"));
 			Assert.Equal("True", Stored(path, "@EntryID='A2'").SelectSingleNode("Recurrence/Exception/Deleted").InnerText);
 
 			control.ActiveDate = control.GetDate(today.AddDays(7));
 			Answer("Yes");
-			Get<Button>(Maximize(control, "Standup"), "btnDelete").PerformClick();
-			Assert.True(Until(() => Subjects(control, today.AddDays(7)) + Subjects(control, today.AddDays(-7)) == ""));
+			App.Field<Button>(Maximize(control, "Standup"), "btnDelete").PerformClick();
+			Assert.True(App.Until(() => Subjects(control, today.AddDays(7)) + Subjects(control, today.AddDays(-7)) == ""));
 			Assert.Null(Stored(path, "@EntryID='A2'"));
 			form.Close();
 		}
@@ -221,22 +190,22 @@ public class AppointmentTests
 			PlatformDateLensControl control = App.Control(form);
 			form.newEditMenu_Click(null, EventArgs.Empty);
 			PlatformDetailAppt view = control.Controls.OfType<PlatformDetailAppt>().Single();
-			Get<TextBox>(view, "txtDetailSubject").Text = "Gym";
+			App.Field<TextBox>(view, "txtDetailSubject").Text = "Gym";
 			OnDialog(dialog =>
 			{
-				Assert.Equal(1, Get<TabControl>(dialog, "tabRecurrence").SelectedIndex);
-				Get<DayPicker>(dialog, "dayPicker").SetDay(DayOfWeek.Monday, true);
-				Get<ComboBox>(dialog, "cmbWeekInterval").SelectedIndex = 1;
-				Get<Button>(dialog, "btnNextOne").PerformClick();
-				Get<RadioButton>(dialog, "rdoEndsOnDate").Checked = true;
-				Get<DateTimePicker>(dialog, "dtpEnds").Value = today.AddDays(42);
-				Get<Button>(dialog, "btnFinishTwo").PerformClick();
+				Assert.Equal(1, App.Field<TabControl>(dialog, "tabRecurrence").SelectedIndex);
+				App.Field<DayPicker>(dialog, "dayPicker").SetDay(DayOfWeek.Monday, true);
+				App.Field<ComboBox>(dialog, "cmbWeekInterval").SelectedIndex = 1;
+				App.Field<Button>(dialog, "btnNextOne").PerformClick();
+				App.Field<RadioButton>(dialog, "rdoEndsOnDate").Checked = true;
+				App.Field<DateTimePicker>(dialog, "dtpEnds").Value = today.AddDays(42);
+				App.Field<Button>(dialog, "btnFinishTwo").PerformClick();
 			});
-			Get<ComboBox>(view, "cmbOccurs").SelectedIndex = 4;
+			App.Field<ComboBox>(view, "cmbOccurs").SelectedIndex = 4;
 			view.Save();
 
 			int mask = (1 << (int)today.DayOfWeek) | (int)OlDaysOfWeek.olMonday;
-			Assert.True(Until(() => Subjects(control, today) == "Gym"));
+			Assert.True(App.Until(() => Subjects(control, today) == "Gym"));
 			XmlElement recurrence = Stored(path, "Subject='Gym'")["Recurrence"];
 			Assert.Equal(new[] { "olRecursWeekly", "2", mask.ToString(), today.ToString("s"), today.AddDays(42).ToString("s"), "False" },
 				new[] { "RecurrenceType", "Interval", "DayOfWeekMask", "PatternStartDate", "PatternEndDate", "NoEndDate" }.Select(n => recurrence[n].InnerText));
@@ -267,25 +236,25 @@ public class AppointmentTests
 				return Appointment.DetailViewShowing;
 			};
 			PlatformDetailAppt view = Maximize(control, "Budget");
-			Get<TextBox>(view, "txtDetailSubject").Text = "Budget review";
-			Get<Button>(view, "btnCancel").PerformClick();
+			App.Field<TextBox>(view, "txtDetailSubject").Text = "Budget review";
+			App.Field<Button>(view, "btnCancel").PerformClick();
 			Assert.False(Appointment.DetailViewShowing);
 
 			view = Maximize(control, "Budget");
-			Get<TextBox>(view, "txtDetailSubject").Text = "Budget review";
+			App.Field<TextBox>(view, "txtDetailSubject").Text = "Budget review";
 			Assert.True(close("Cancel"));
 			Assert.False(close("No"));
 			Assert.Equal("Budget", Stored(path, "@EntryID='A1'")["Subject"].InnerText);
 
 			view = Maximize(control, "Budget");
-			Get<TextBox>(view, "txtDetailSubject").Text = "";
-			Get<ComboBox>(view, "cmbEnds").SelectedIndex = 19;
+			App.Field<TextBox>(view, "txtDetailSubject").Text = "";
+			App.Field<ComboBox>(view, "cmbEnds").SelectedIndex = 19;
 			Answer("OK");
 			view.Save();
 			Assert.True(Appointment.DetailViewShowing);
-			Get<ComboBox>(view, "cmbEnds").SelectedIndex = 23;
+			App.Field<ComboBox>(view, "cmbEnds").SelectedIndex = 23;
 			Assert.False(close("Yes"));
-			Assert.True(Until(() => Stored(path, "@EntryID='A1'")["Subject"].InnerText == "" && control.GetDate(today)[0].End == today.AddHours(11.5)));
+			Assert.True(App.Until(() => Stored(path, "@EntryID='A1'")["Subject"].InnerText == "" && control.GetDate(today)[0].End == today.AddHours(11.5)));
 			form.Close();
 		}
 	}
@@ -300,23 +269,23 @@ public class AppointmentTests
 			PlatformDetailAppt view = App.Control(form).Controls.OfType<PlatformDetailAppt>().Single();
 			PlatformRecurrenceDialog dialog = new PlatformRecurrenceDialog(null, today, view);
 			dialog.Show();
-			Get<TabControl>(dialog, "tabRecurrence").SelectedIndex = 2;
-			Get<RadioButton>(dialog, "rdoIntervalDayOfMonth").Checked = true;
+			App.Field<TabControl>(dialog, "tabRecurrence").SelectedIndex = 2;
+			App.Field<RadioButton>(dialog, "rdoIntervalDayOfMonth").Checked = true;
 			string[] combos = { "cmbIntervalDay", "cmbDay", "cmbIntervalMonthDay" }, values = { "last", "day", "3" };
 			for (int i = 0; i < combos.Length; i++)
 			{
-				Get<ComboBox>(dialog, combos[i]).SelectedIndex = Get<ComboBox>(dialog, combos[i]).Items.IndexOf(values[i]);
+				App.Field<ComboBox>(dialog, combos[i]).SelectedIndex = App.Field<ComboBox>(dialog, combos[i]).Items.IndexOf(values[i]);
 			}
-			Get<RadioButton>(dialog, "rdoEndsOnDate").Checked = true;
-			Get<DateTimePicker>(dialog, "dtpEnds").Value = today.AddDays(100);
-			Get<Button>(dialog, "btnFinishTwo").PerformClick();
+			App.Field<RadioButton>(dialog, "rdoEndsOnDate").Checked = true;
+			App.Field<DateTimePicker>(dialog, "dtpEnds").Value = today.AddDays(100);
+			App.Field<Button>(dialog, "btnFinishTwo").PerformClick();
 
 			MonthNthRecurrence pattern = (MonthNthRecurrence)view.CustomRecurrence;
 			Assert.Equal(new[] { 5, 127, 3 }, new[] { pattern.Instance, pattern.DayOfWeekMask, pattern.Interval });
 			Assert.True(pattern.PatternStartDate == today && pattern.PatternEndDate == today.AddDays(100) && !pattern.NoEndDate);
 			dialog = new PlatformRecurrenceDialog(pattern, today, view);
-			Assert.True(Get<TabControl>(dialog, "tabRecurrence").SelectedIndex == 2 && Get<RadioButton>(dialog, "rdoIntervalDayOfMonth").Checked);
-			Assert.Equal(values, combos.Select(c => Get<ComboBox>(dialog, c).Text));
+			Assert.True(App.Field<TabControl>(dialog, "tabRecurrence").SelectedIndex == 2 && App.Field<RadioButton>(dialog, "rdoIntervalDayOfMonth").Checked);
+			Assert.Equal(values, combos.Select(c => App.Field<ComboBox>(dialog, c).Text));
 			form.Close();
 		}
 	}
@@ -330,7 +299,7 @@ public class AppointmentTests
 			"<PatternStartDate>" + from.ToString("s") + "</PatternStartDate><NoEndDate>True</NoEndDate></Recurrence>";
 		Func<string, string, DateTime, string> item = (id, recurrence, from) => App.Item(id, id, from.AddHours(9), from.AddHours(10), recurrence);
 		App.Seed(item("Daily", pattern("olRecursDaily", "<Interval>3</Interval>", start), start),
-			item("Weekly", Weekly(start, 1 | 8, 2, "<Exception><OriginalDate>" + sunday.AddDays(140).AddHours(9).ToString("s") +
+			item("Weekly", App.Weekly(start, 1 | 8, 2, "<Exception><OriginalDate>" + sunday.AddDays(140).AddHours(9).ToString("s") +
 				"</OriginalDate><Deleted>True</Deleted></Exception><Exception><OriginalDate>" + sunday.AddDays(143).AddHours(9).ToString("s") +
 				"</OriginalDate><Deleted>False</Deleted>" + App.Item("", "Moved", today.AddDays(1).AddHours(7), today.AddDays(1).AddHours(8)) + "</Exception>"), start),
 			item("Monthly", pattern("olRecursMonthly", "<Interval>2</Interval><DayOfMonth>31</DayOfMonth>", first), first),

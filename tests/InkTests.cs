@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using DateLensApp;
@@ -35,14 +34,9 @@ public class InkTests
 		Application.DoEvents();
 	}
 
-	static object Field(object obj, Type type, string name)
-	{
-		return type.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(obj);
-	}
-
 	static InkOverlay Overlay(PlatformDateLensControl control)
 	{
-		return (InkOverlay)Field(control, typeof(PlatformDateLensControl), "inkCollector");
+		return App.Field<InkOverlay>(control, "inkCollector");
 	}
 
 	/// <summary>
@@ -50,7 +44,7 @@ public class InkTests
 	/// </summary>
 	static Rectangle InputRect(PlatformDateLensControl control)
 	{
-		return (Rectangle)Field(Overlay(control), typeof(InkOverlay), "inputRectangle");
+		return App.Field<Rectangle>(Overlay(control), "inputRectangle");
 	}
 
 	static Point At(Rectangle r, double x, double y)
@@ -58,22 +52,17 @@ public class InkTests
 		return new Point(r.X + (int)(r.Width * x), r.Y + (int)(r.Height * y));
 	}
 
-	static void Raise(Control control, string method, EventArgs e)
-	{
-		typeof(Control).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { e });
-	}
-
 	/// <summary>
 	/// A left-button drag through the points, as the pen (the mouse) gives it.
 	/// </summary>
 	static void Drag(Control control, params Point[] points)
 	{
-		Raise(control, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, points[0].X, points[0].Y, 0));
+		App.Raise(control, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, points[0].X, points[0].Y, 0));
 		foreach (Point p in points)
 		{
-			Raise(control, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, p.X, p.Y, 0));
+			App.Raise(control, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, p.X, p.Y, 0));
 		}
-		Raise(control, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, points.Last().X, points.Last().Y, 0));
+		App.Raise(control, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, points.Last().X, points.Last().Y, 0));
 		Settle(control);
 	}
 
@@ -169,9 +158,9 @@ public class InkTests
 			}
 			Rectangle r = InputRect(control);
 
-			Raise(control, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, appt.X + appt.Width / 2, appt.Y + appt.Height / 2, 0));
+			App.Raise(control, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, appt.X + appt.Width / 2, appt.Y + appt.Height / 2, 0));
 			Assert.False(overlay.Enabled);
-			Raise(control, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, r.X + 2, r.Bottom - 2, 0));
+			App.Raise(control, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, r.X + 2, r.Bottom - 2, 0));
 			Assert.True(overlay.Enabled);
 		}
 	}
@@ -229,8 +218,8 @@ public class InkTests
 				Bitmap without = Paint(control);
 				date.InkAppointment = ink;
 
-				Item day = ((Item[])Field(control, typeof(DateLensControl), "days"))[date.DayNum];
-				Item week = ((Item[])Field(control, typeof(DateLensControl), "weeks"))[control.LocalWeekToGlobal(date.WeekNum)];
+				Item day = App.Field<Item[]>(control, "days")[date.DayNum];
+				Item week = App.Field<Item[]>(control, "weeks")[control.LocalWeekToGlobal(date.WeekNum)];
 				Rectangle cell = new Rectangle(day.X, week.Y, day.Width, week.Height);
 				Point[] inkPixels = (from x in Enumerable.Range(0, with.Width) from y in Enumerable.Range(0, with.Height)
 					where with.GetPixel(x, y) != without.GetPixel(x, y) select new Point(x, y)).ToArray();
@@ -245,7 +234,7 @@ public class InkTests
 		Bitmap bitmap = new Bitmap(control.Width, control.Height);
 		using (Graphics g = Graphics.FromImage(bitmap))
 		{
-			Raise(control, "OnPaint", new PaintEventArgs(g, control.ClientRectangle));
+			App.Raise(control, "OnPaint", new PaintEventArgs(g, control.ClientRectangle));
 		}
 		return bitmap;
 	}

@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using DateLensApp;
 using Xunit;
@@ -43,28 +42,20 @@ public class NavigationTests
 		return new DateTime(date.Year, date.Month, 1).AddMonths(months).AddDays(-1);
 	}
 
-	/// <summary>
-	/// Raises a control's On... event method, as Windows Forms does for the input it gets.
-	/// </summary>
-	static void Raise(Control control, string method, EventArgs e)
-	{
-		control.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { e });
-	}
-
 	static void Mouse(Control control, int x, int y, bool down = true, bool up = true)
 	{
 		MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, x, y, 0);
 		if (down)
-			Raise(control, "OnMouseDown", e);
-		Raise(control, "OnMouseMove", e);
+			App.Raise(control, "OnMouseDown", e);
+		App.Raise(control, "OnMouseMove", e);
 		if (up)
-			Raise(control, "OnMouseUp", e);
+			App.Raise(control, "OnMouseUp", e);
 		control.Refresh();
 	}
 
 	static void Key(Control control, Keys key)
 	{
-		Raise(control, "OnKeyDown", new KeyEventArgs(key));
+		App.Raise(control, "OnKeyDown", new KeyEventArgs(key));
 		control.Refresh();
 	}
 
@@ -186,7 +177,7 @@ public class NavigationTests
 			bar.MoveThumb(3, true);
 			Assert.Equal(new[] { 12, 20 }, new[] { DateLensControl.startHour, DateLensControl.endHour });
 
-			RadioDayPicker picker = (RadioDayPicker)typeof(DateLensControl).GetField("dayPicker", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(control);
+			RadioDayPicker picker = App.Field<RadioDayPicker>(control, "dayPicker");
 			Mouse(control, picker.Rect.X + 2, picker.Rect.Y + picker.Rect.Height / 2);
 			Assert.Equal(date.DateTime.AddDays(-2), control.ActiveDate.DateTime);
 
@@ -249,7 +240,7 @@ public class NavigationTests
 			int clicks = (first + 12) / SystemInformation.MouseWheelScrollLines + 1;
 			for (int i = 0; i < clicks; i++)
 			{
-				Raise(control, "OnMouseWheel", new MouseEventArgs(MouseButtons.None, 0, 50, 50, 120));
+				App.Raise(control, "OnMouseWheel", new MouseEventArgs(MouseButtons.None, 0, 50, 50, 120));
 			}
 			first -= clicks * SystemInformation.MouseWheelScrollLines;
 			Assert.Equal(new[] { first, first + 60 }, new[] { control.FirstLoadedWeek, control.LastLoadedWeek });

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using DateLensApp;
@@ -11,32 +10,11 @@ public class OutlookTests
 {
 	static readonly DateTime today = DateTime.Today;
 
-	/// <summary>
-	/// Runs the window's messages until the condition holds (or five seconds pass); tells whether it held.
-	/// </summary>
-	static bool Until(Func<bool> done)
-	{
-		DateTime end = DateTime.Now.AddSeconds(5);
-		while (!done() && DateTime.Now < end)
-		{
-			System.Windows.Forms.Application.DoEvents();
-			Thread.Sleep(20);
-		}
-		return done();
-	}
-
-	static string Weekly(DateTime start)
-	{
-		return "<Recurrence><RecurrenceType>olRecursWeekly</RecurrenceType><Interval>1</Interval><DayOfWeekMask>" +
-			(1 << (int)start.DayOfWeek) + "</DayOfWeekMask><PatternStartDate>" + start.Date.ToString("s") +
-			"</PatternStartDate><NoEndDate>True</NoEndDate></Recurrence>";
-	}
-
 	[Fact]
 	public void ChangesMadeThroughAnotherPlatformOutlookReachTheCalendar()
 	{
 		App.Seed(App.Item("A1", "Budget", today.AddHours(10), today.AddHours(11)),
-			App.Item("A2", "Standup", today.AddDays(-14).AddHours(9), today.AddDays(-14).AddHours(9.5), Weekly(today.AddDays(-14))));
+			App.Item("A2", "Standup", today.AddDays(-14).AddHours(9), today.AddDays(-14).AddHours(9.5), App.Weekly(today.AddDays(-14), 1 << (int)today.DayOfWeek)));
 		using (PlatformDateLens form = App.Start())
 		{
 			PlatformDateLensControl control = App.Control(form);
@@ -48,25 +26,25 @@ public class OutlookTests
 			added.Start = today.AddHours(14);
 			added.End = today.AddHours(15);
 			added.Save();
-			Assert.True(Until(() => subjects(today) == "Standup,Budget,Dentist"), subjects(today));
+			Assert.True(App.Until(() => subjects(today) == "Standup,Budget,Dentist"), subjects(today));
 
 			AppointmentItem moved = other.GetAppointmentFromOid(new ItemKey(added.EntryID));
 			moved.Subject = "Dentist (moved)";
 			moved.Start = today.AddDays(1).AddHours(8);
 			moved.End = today.AddDays(1).AddHours(9);
 			moved.Save();
-			Assert.True(Until(() => subjects(today.AddDays(1)) == "Dentist (moved)"), subjects(today.AddDays(1)));
+			Assert.True(App.Until(() => subjects(today.AddDays(1)) == "Dentist (moved)"), subjects(today.AddDays(1)));
 			Assert.Equal("Standup,Budget", subjects(today));
 
 			AppointmentItem series = other.GetAppointmentFromOid(new ItemKey("A2"));
 			series.Subject = "Daily scrum";
 			series.Save();
-			Assert.True(Until(() => subjects(today.AddDays(7)) == "Daily scrum"), subjects(today.AddDays(7)));
+			Assert.True(App.Until(() => subjects(today.AddDays(7)) == "Daily scrum"), subjects(today.AddDays(7)));
 			Assert.Equal("Daily scrum,Budget", subjects(today));
 
 			other.GetAppointmentFromOid(new ItemKey("A2")).Delete();
 			other.GetAppointmentFromOid(new ItemKey(added.EntryID)).Delete();
-			Assert.True(Until(() => subjects(today) == "Budget" && subjects(today.AddDays(1)) == ""), subjects(today) + "|" + subjects(today.AddDays(1)));
+			Assert.True(App.Until(() => subjects(today) == "Budget" && subjects(today.AddDays(1)) == ""), subjects(today) + "|" + subjects(today.AddDays(1)));
 			Assert.Equal("", subjects(today.AddDays(-7)) + subjects(today.AddDays(7)));
 			other.Logoff();
 			form.Close();
@@ -85,10 +63,10 @@ public class OutlookTests
 			AppointmentItem item = other.GetAppointmentFromOid(new ItemKey("A1"));
 			item.Subject = "Budget review";
 			item.Save();
-			Assert.False(Until(() => App.Subjects(control.GetDate(today)).Single() != "Budget"));
+			Assert.False(App.Until(() => App.Subjects(control.GetDate(today)).Single() != "Budget"));
 
 			control.ResumeOutlookEvents();
-			Assert.True(Until(() => App.Subjects(control.GetDate(today)).Single() == "Budget review"));
+			Assert.True(App.Until(() => App.Subjects(control.GetDate(today)).Single() == "Budget review"));
 
 			System.Collections.Generic.List<string> calls = new System.Collections.Generic.List<string>();
 			int windowThread = Thread.CurrentThread.ManagedThreadId;
@@ -101,7 +79,7 @@ public class OutlookTests
 			});
 			thread.Start();
 			thread.Join();
-			Assert.True(Until(() => calls.Count == 3));
+			Assert.True(App.Until(() => calls.Count == 3));
 			Assert.Equal(new[] { "1", "2", "3" }, calls);
 			other.Logoff();
 			form.Close();
@@ -120,32 +98,20 @@ public class OutlookTests
 
 			// The control as a start on the Sunday before left it: today that Sunday, each week one further from it.
 			DateTime sunday = today.AddDays(-(((int)today.DayOfWeek + 6) % 7 + 1));
-			Field(control, "todayDateValue").SetValue(control, sunday);
-			Field(control, "todayDate").SetValue(control, control.GetDate(sunday));
+			App.SetField(control, "todayDateValue", sunday);
+			App.SetField(control, "todayDate", control.GetDate(sunday));
 			foreach (string name in new[] { "firstWeek", "lastWeek" })
 			{
-				Field(control, name).SetValue(control, (int)Field(control, name).GetValue(control) + 1);
+				App.SetField(control, name, App.Field<int>(control, name) + 1);
 			}
 			DateLensControl.firstLoadedWeek++;
 			DateLensControl.lastLoadedWeek++;
 			bar.SetValues(bar.Minimum + 1, bar.Maximum + 1, bar.Low + 1, bar.High + 1);
 
-			Assert.True(Until(() => control.FirstLoadedWeek == firstLoadedWeek));
+			Assert.True(App.Until(() => control.FirstLoadedWeek == firstLoadedWeek));
 			Assert.Equal(low, bar.Low);
-			Assert.Same(control.GetDate(today), Field(control, "todayDate").GetValue(control));
+			Assert.Same(control.GetDate(today), App.Field<Date>(control, "todayDate"));
 			form.Close();
-		}
-	}
-
-	static FieldInfo Field(object o, string name)
-	{
-		for (Type type = o.GetType(); ; type = type.BaseType)
-		{
-			FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
-			if (field != null)
-			{
-				return field;
-			}
 		}
 	}
 
@@ -165,7 +131,7 @@ public class OutlookTests
 			item.Save();
 			ItemKey key = new ItemKey(item.EntryID);
 
-			Assert.True(Until(() => control.GetDate(today).NumAppointments == 1));
+			Assert.True(App.Until(() => control.GetDate(today).NumAppointments == 1));
 			Assert.Equal("Bring the slides", control.GetDate(today)[0].Description);
 			Assert.Equal("Bring the slides", outlook.GetBody(outlook.GetAppointmentFromOid(key)));
 			Assert.True(outlook.Contains(key));

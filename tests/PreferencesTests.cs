@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using DateLensApp;
 using Xunit;
@@ -46,20 +45,6 @@ public class PreferencesTests : IDisposable
 			App.Item("B1", "Soccer", today.AddHours(17), today.AddHours(18)));
 	}
 
-	/// <summary>
-	/// A field of the object, declared by its class or a base class.
-	/// </summary>
-	static T Field<T>(object o, string name)
-	{
-		const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
-		Type t = o.GetType();
-		while (t.GetField(name, flags) == null)
-		{
-			t = t.BaseType;
-		}
-		return (T)t.GetField(name, flags).GetValue(o);
-	}
-
 	static object Property(object o, string name)
 	{
 		return o.GetType().GetProperty(name).GetValue(o, null);
@@ -97,7 +82,7 @@ public class PreferencesTests : IDisposable
 	static string Message(Action trigger)
 	{
 		string text = null;
-		WhileOpen(trigger, f => f.GetType().Name == "MessageBoxForm", f => { text = Field<string>(f, "msgbox_text"); f.Close(); });
+		WhileOpen(trigger, f => f.GetType().Name == "MessageBoxForm", f => { text = App.Field<string>(f, "msgbox_text"); f.Close(); });
 		return text;
 	}
 
@@ -115,13 +100,13 @@ public class PreferencesTests : IDisposable
 			{
 				WhileOpen(() => ViewItem(form, "Preferences...").PerformClick(), f => f is PlatformPreferences, f =>
 				{
-					Field<CheckBox>(f, "chkShowText").Checked = false;
-					Field<CheckBox>(f, "chkDetailView").Checked = true;
-					Field<CheckBox>(f, "chkSearchOnApptText").Checked = true;
-					Field<ComboBox>(f, "cmbHomeView").SelectedItem = "This Year";
-					Field<ComboBox>(f, "cmbAnimationSpeed").SelectedItem = "Fast";
-					Field<ComboBox>(f, "cmbBaseFontSize").Text = "12";
-					Field<Button>(f, button).PerformClick();
+					App.Field<CheckBox>(f, "chkShowText").Checked = false;
+					App.Field<CheckBox>(f, "chkDetailView").Checked = true;
+					App.Field<CheckBox>(f, "chkSearchOnApptText").Checked = true;
+					App.Field<ComboBox>(f, "cmbHomeView").SelectedItem = "This Year";
+					App.Field<ComboBox>(f, "cmbAnimationSpeed").SelectedItem = "Fast";
+					App.Field<ComboBox>(f, "cmbBaseFontSize").Text = "12";
+					App.Field<Button>(f, button).PerformClick();
 				});
 				Assert.Equal(button == "btnCancel" ? "True True False ThreeMonth Normal 7" : "False False True Year Fast 12", settings());
 			}
@@ -138,8 +123,8 @@ public class PreferencesTests : IDisposable
 		using (PlatformPreferences preferences = new PlatformPreferences(App.Control(form)))
 		{
 			preferences.Show();
-			ComboBox fontSize = Field<ComboBox>(preferences, "cmbBaseFontSize");
-			Button okay = Field<Button>(preferences, "btnOkay");
+			ComboBox fontSize = App.Field<ComboBox>(preferences, "cmbBaseFontSize");
+			Button okay = App.Field<Button>(preferences, "btnOkay");
 
 			fontSize.Text = "0";
 			Assert.Equal("The font size must be greater than zero.", Message(okay.PerformClick));
@@ -165,19 +150,19 @@ public class PreferencesTests : IDisposable
 			preferences.Show();
 			string[] listed = null;
 			int selected = -1;
-			WhileOpen(Field<Button>(preferences, "btnChangeCalendar").PerformClick, f => f is CalendarChooser, f =>
+			WhileOpen(App.Field<Button>(preferences, "btnChangeCalendar").PerformClick, f => f is CalendarChooser, f =>
 			{
-				ListBox folders = Field<ListBox>(f, "lstFolders");
+				ListBox folders = App.Field<ListBox>(f, "lstFolders");
 				listed = folders.Items.Cast<string>().ToArray();
 				selected = folders.SelectedIndex;
 				folders.SelectedIndex = 1;
-				Field<Button>(f, "btnOkay").PerformClick();
+				App.Field<Button>(f, "btnOkay").PerformClick();
 			});
 			Assert.Equal(new[] { "Personal Folders\\Calendar", "Personal Folders\\Family" }, listed);
 			Assert.Equal(0, selected);
 			Assert.Equal(new[] { "Budget" }, App.Subjects(control.GetDate(today)));
 
-			Field<Button>(preferences, "btnOkay").PerformClick();
+			App.Field<Button>(preferences, "btnOkay").PerformClick();
 			Assert.Equal("Family", control.CurrentCalendar.Name);
 			Assert.Equal(new[] { "Soccer" }, App.Subjects(control.GetDate(today)));
 		}
@@ -233,11 +218,11 @@ public class PreferencesTests : IDisposable
 
 			mondrian.PerformClick();
 			Assert.True(mondrian.Checked);
-			Assert.NotNull(Field<Mondrian>(control, "mondrian"));
+			Assert.NotNull(App.Field<Mondrian>(control, "mondrian"));
 
 			ViewItem(form, "Home View").PerformClick();
 			Assert.False(mondrian.Checked);
-			Assert.Null(Field<Mondrian>(control, "mondrian"));
+			Assert.Null(App.Field<Mondrian>(control, "mondrian"));
 		}
 	}
 
@@ -258,7 +243,7 @@ public class PreferencesTests : IDisposable
 			{
 				Mondrian skin = new Mondrian(control);
 				skin.CreateDesign(control, design);
-				Array lines = (Array)Property(Field<Array>(skin, "designs").GetValue(design), "MLines");
+				Array lines = (Array)Property(App.Field<Array>(skin, "designs").GetValue(design), "MLines");
 				foreach (object line in lines)
 				{
 					System.Drawing.Point p1 = (System.Drawing.Point)Property(line, "P1"), p2 = (System.Drawing.Point)Property(line, "P2");

@@ -14,9 +14,7 @@ public class StartTests
 			App.Item("A2", "Budget", today.AddHours(10), today.AddHours(11.5)),
 			App.Item("A3", "Call", today.AddHours(11), today.AddHours(12)),
 			App.Item("A4", "Standup", today.AddDays(-14).AddHours(9), today.AddDays(-14).AddHours(9.5),
-				"<Recurrence><RecurrenceType>olRecursWeekly</RecurrenceType><Interval>1</Interval><DayOfWeekMask>" +
-				(1 << (int)today.DayOfWeek) + "</DayOfWeekMask><PatternStartDate>" + today.AddDays(-14).ToString("s") +
-				"</PatternStartDate><NoEndDate>True</NoEndDate></Recurrence>"));
+				App.Weekly(today.AddDays(-14), 1 << (int)today.DayOfWeek)));
 		using (PlatformDateLens form = App.Start())
 		{
 			PlatformDateLensControl control = App.Control(form);
