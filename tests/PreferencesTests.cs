@@ -118,7 +118,7 @@ public class PreferencesTests : IDisposable
 	[Fact]
 	public void FontSizeIsRefusedUnlessAWholeNumberAboveZero()
 	{
-		App.Seed();
+		SeedTwoCalendars();
 		using (PlatformDateLens form = App.Start())
 		using (PlatformPreferences preferences = new PlatformPreferences(App.Control(form)))
 		{
@@ -136,6 +136,30 @@ public class PreferencesTests : IDisposable
 			fontSize.Text = " 9 ";
 			Assert.Null(Message(okay.PerformClick));
 			Assert.Equal(9, App.Control(form).BaseFontSize);
+
+			// refused after another calendar folder was chosen: the dialog ends and the folder is switched
+			string message = null;
+			bool ended = false;
+			WhileOpen(() => ViewItem(form, "Preferences...").PerformClick(), f => f is PlatformPreferences, f =>
+			{
+				WhileOpen(App.Field<Button>(f, "btnChangeCalendar").PerformClick, c => c is CalendarChooser, c =>
+				{
+					App.Field<ListBox>(c, "lstFolders").SelectedIndex = 1;
+					App.Field<Button>(c, "btnOkay").PerformClick();
+				});
+				App.Field<ComboBox>(f, "cmbBaseFontSize").Text = "0";
+				message = Message(App.Field<Button>(f, "btnOkay").PerformClick);
+				// Mono's modal loop goes on until the dialog is closing; hidden is not enough
+				ended = App.Field<bool>(f, "closing");
+				if (!ended)
+				{
+					f.Close();
+				}
+			});
+			Assert.Equal("The font size must be greater than zero.", message);
+			Assert.Equal("Family", App.Control(form).CurrentCalendar.Name);
+			Assert.Equal(9, App.Control(form).BaseFontSize);
+			Assert.True(ended);
 		}
 	}
 

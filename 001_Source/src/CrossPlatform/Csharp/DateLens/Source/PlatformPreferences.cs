@@ -121,6 +121,7 @@ namespace DateLensApp
 				{
 					// hide the preferences dialog
 					this.Visible = false;
+					Close();
 					dateLensControl.CurrentCalendar = this.currentFolder;
 				}
 			} 
