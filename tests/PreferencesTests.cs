@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -112,6 +113,15 @@ public class PreferencesTests : IDisposable
 			}
 			// the header images are drawn anew in the larger font: the weeks start lower
 			Assert.True(control.GetY(0) > headerHeight);
+			// in black on the red colour key, with no blended edges, and each month label whole: its dark rows span most of it
+			Bitmap label = (Bitmap)App.Field<CheckBoxItem[]>(control, "monthExpander")[0].TextImage;
+			int[] dark = Enumerable.Range(0, label.Height).Where(y => Enumerable.Range(0, label.Width).Any(x => label.GetPixel(x, y).R < 128)).ToArray();
+			Assert.True(dark.Last() - dark.First() > label.Height * 0.85, dark.First() + " to " + dark.Last() + " of " + label.Height);
+			foreach (Bitmap image in new[] { label, App.Field<Bitmap>(control, "weekdaysImage") })
+			{
+				Assert.All(Enumerable.Range(0, image.Width * image.Height).Select(i => image.GetPixel(i % image.Width, i / image.Width).ToArgb()),
+					argb => Assert.Contains(argb, new[] { Color.Red.ToArgb(), Color.Black.ToArgb() }));
+			}
 		}
 	}
 

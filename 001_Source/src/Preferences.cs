@@ -191,11 +191,13 @@ namespace DateLensApp
 			// Init buttons
 			this.btnCancel.Location = new System.Drawing.Point(80, 264);
 			this.btnCancel.Size = new System.Drawing.Size(64, 20);
+			this.btnCancel.Font = new Font(this.btnCancel.Font.FontFamily, 8F); // the default font is too high for 20 pixels under Mono
 			this.btnCancel.Text = "Cancel";
 			this.btnCancel.Click += new System.EventHandler(this.btnCancel_Click);
 			this.Controls.Add(this.btnCancel);
 			this.btnOkay.Location = new System.Drawing.Point(160, 264);
 			this.btnOkay.Size = new System.Drawing.Size(64, 20);
+			this.btnOkay.Font = new Font(this.btnOkay.Font.FontFamily, 8F);
 			this.btnOkay.Text = "OK";
 			this.btnOkay.Click += new System.EventHandler(this.btnOkay_Click);
 			this.Controls.Add(this.btnOkay);

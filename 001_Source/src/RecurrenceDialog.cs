@@ -696,6 +696,7 @@ namespace DateLensApp
 			// 
 			this.btnNextOne.Location = new System.Drawing.Point(176, 160);
 			this.btnNextOne.Size = new System.Drawing.Size(56, 20);
+			this.btnNextOne.Font = new Font(this.btnNextOne.Font.FontFamily, 8F); // the default font is too high for 20 pixels under Mono
 			this.btnNextOne.Text = "Next";
 			this.btnNextOne.Click += new System.EventHandler(this.btnNextOne_Click);
 			// 
@@ -703,6 +704,7 @@ namespace DateLensApp
 			// 
 			this.btnCancelOne.Location = new System.Drawing.Point(112, 160);
 			this.btnCancelOne.Size = new System.Drawing.Size(56, 20);
+			this.btnCancelOne.Font = new Font(this.btnCancelOne.Font.FontFamily, 8F);
 			this.btnCancelOne.Text = "Cancel";
 			// 
 			// rdoEndsOnDate
@@ -733,6 +735,7 @@ namespace DateLensApp
 			// 
 			this.btnBackTwo.Location = new System.Drawing.Point(112, 160);
 			this.btnBackTwo.Size = new System.Drawing.Size(56, 20);
+			this.btnBackTwo.Font = new Font(this.btnBackTwo.Font.FontFamily, 8F);
 			this.btnBackTwo.Text = "Back";
 			this.btnBackTwo.Click += new System.EventHandler(this.btnBackTwo_Click);
 			// 
@@ -740,6 +743,7 @@ namespace DateLensApp
 			// 
 			this.btnFinishTwo.Location = new System.Drawing.Point(176, 160);
 			this.btnFinishTwo.Size = new System.Drawing.Size(56, 20);
+			this.btnFinishTwo.Font = new Font(this.btnFinishTwo.Font.FontFamily, 8F);
 			this.btnFinishTwo.Text = "Finish";
 			this.btnFinishTwo.Click += new System.EventHandler(this.btnFinishTwo_Click);
 			// 
@@ -747,6 +751,7 @@ namespace DateLensApp
 			// 
 			this.btnCancelTwo.Location = new System.Drawing.Point(48, 160);
 			this.btnCancelTwo.Size = new System.Drawing.Size(56, 20);
+			this.btnCancelTwo.Font = new Font(this.btnCancelTwo.Font.FontFamily, 8F);
 			this.btnCancelTwo.Text = "Cancel";
 			// 
 			// pnlStepTwo

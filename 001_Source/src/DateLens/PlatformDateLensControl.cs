@@ -608,9 +608,13 @@ namespace DateLensApp
 			
 			g.FillRectangle( Brushes.Red, new Rectangle(0,0,(int)size.Width,(int)size.Height) );
 
-			layoutRect = new Rectangle(0,0,tmp.Width,tmp.Height);
+			g.TranslateTransform(tmp.Width, 0); // horizontal text turned a quarter clockwise, which libgdiplus places right
+			g.RotateTransform(90);
+			format.FormatFlags = 0;
+			layoutRect = new Rectangle(0,0,tmp.Height,tmp.Width);
 			g.DrawString(text,textFont,Brushes.Black,layoutRect,format);
 			g.Dispose();
+			KeepKeyColours((Bitmap)tmp);
 			return tmp;
 		}
 
@@ -634,9 +638,25 @@ namespace DateLensApp
 
 			g.DrawString(text,textFont,Brushes.Black,0,0);
 			g.Dispose();
+			KeepKeyColours((Bitmap)tmp);
 			return tmp;
 		}
         
+		/// <summary>
+		/// Makes each pixel of a header image black or the red colour key: libgdiplus blends the text's edges with the key.
+		/// </summary>
+		/// <param name="image">Image with black text on red.</param>
+		private static void KeepKeyColours(Bitmap image)
+		{
+			for (int x = 0; x < image.Width; x++)
+			{
+				for (int y = 0; y < image.Height; y++)
+				{
+					image.SetPixel(x, y, image.GetPixel(x, y).R < 128 ? Color.Black : Color.Red);
+				}
+			}
+		}
+
 		private Image RegenerateVImage(Font textFont, string text)
 		{
 			StringFormat sf = new StringFormat();
@@ -657,8 +677,12 @@ namespace DateLensApp
 			
 			g.FillRectangle( Brushes.Red, new Rectangle(0,0,(int)size.Width,(int)size.Height) );
 
-			g.DrawString(text,textFont,Brushes.Black,new RectangleF(0.0F,0.0F,(float)tmp.Width, (float)(tmp.Height+1)), sf);
+			g.TranslateTransform(tmp.Width, 0); // horizontal text turned a quarter clockwise, which libgdiplus places right
+			g.RotateTransform(90);
+			sf.FormatFlags = 0;
+			g.DrawString(text,textFont,Brushes.Black,new RectangleF(0.0F,0.0F,(float)(tmp.Height+1), (float)tmp.Width), sf);
 			g.Dispose();
+			KeepKeyColours((Bitmap)tmp);
 			return tmp;
 		}
 
