@@ -286,6 +286,12 @@ public class AppointmentTests
 			dialog = new PlatformRecurrenceDialog(pattern, today, view);
 			Assert.True(App.Field<TabControl>(dialog, "tabRecurrence").SelectedIndex == 2 && App.Field<RadioButton>(dialog, "rdoIntervalDayOfMonth").Checked);
 			Assert.Equal(values, combos.Select(c => App.Field<ComboBox>(dialog, c).Text));
+
+			// A day-of-month pattern whose interval the list does not hold keeps it through Finish.
+			dialog = new PlatformRecurrenceDialog(new MonthlyRecurrence(today, 6, 15, today, today), today, view);
+			dialog.Show();
+			App.Field<Button>(dialog, "btnFinishTwo").PerformClick();
+			Assert.Equal(6, ((MonthlyRecurrence)view.CustomRecurrence).Interval);
 			form.Close();
 		}
 	}
@@ -326,6 +332,18 @@ public class AppointmentTests
 			Assert.Equal(expected("Thanksgiving", d => d.Month == 11 && d.DayOfWeek == DayOfWeek.Thursday && (d.Day - 1) / 7 == 3), occurrences("Thanksgiving"));
 			form.Close();
 		}
+	}
+
+	[Fact]
+	public void AnAllDayAppointmentDrawnWithoutAWidthIsHitOnItsSubject()
+	{
+		Appointment holiday = new Appointment("Holiday", "", "", today, today.AddDays(1), true, OlBusyStatus.olFree, new ItemKey("x"), false, 0, false);
+		using (Bitmap bitmap = new Bitmap(200, 50))
+		using (Graphics g = Graphics.FromImage(bitmap))
+		{
+			holiday.DrawWithTime(g, SystemFonts.DefaultFont, Brushes.Black, 10, 5, today, 0);
+		}
+		Assert.True(holiday.Contains(20, 10), holiday.Rect.ToString());
 	}
 
 	[Fact]

@@ -88,6 +88,24 @@ public class PreferencesTests : IDisposable
 	}
 
 	[Fact]
+	public void ClosingWhereTheWindowSizeCannotBeWrittenSaysSo()
+	{
+		App.Seed();
+		string dims = App.ProgramFile("windims.txt");
+		File.Delete(dims);
+		PlatformDateLens form = App.Start();
+		Directory.CreateDirectory(dims);
+		try
+		{
+			Assert.StartsWith("Unable to write preferences.", Message(form.Close));
+		}
+		finally
+		{
+			Directory.Delete(dims);
+		}
+	}
+
+	[Fact]
 	public void PreferencesOkayAppliesEachSettingToTheCalendarAndCancelLeavesThem()
 	{
 		App.Seed();
@@ -289,6 +307,13 @@ public class PreferencesTests : IDisposable
 				Assert.Equal(new object[] { 0, control.NumDays }, new[] { Property(across, "Day1"), Property(across, "Day2") });
 				Assert.Equal(new object[] { 0, control.NumWeeks }, new[] { Property(down, "Week1"), Property(down, "Week2") });
 			}
+
+			// a design made again on the same skin replaces its rectangles
+			Mondrian again = new Mondrian(control);
+			again.CreateDesign(control, 1);
+			int rects = App.Field<System.Collections.ArrayList>(again, "instanceRects").Count;
+			again.CreateDesign(control, 1);
+			Assert.Equal(rects, App.Field<System.Collections.ArrayList>(again, "instanceRects").Count);
 		}
 	}
 }

@@ -101,7 +101,7 @@ namespace DateLensApp {
                     DrawDay(g, d, x, dayOfWeek, ht, weekNum, yOffset,
                         leftMark, rightMark, Mode != InteractionMode.Ink);
                 } else if(Mode != InteractionMode.Ink){
-                    g.Clip = new Region(new Rectangle(x + 1, y + 1, days[dayOfWeek].Size.Width - 1, ht));
+                    g.SetClip(new Rectangle(x + 1, y + 1, days[dayOfWeek].Size.Width - 1, ht));
                     foreach(Appointment a in d) {
                         Font temp = dayFont2;
                         if(a.AllDayEvent){
@@ -224,7 +224,7 @@ namespace DateLensApp {
                     if(wideTextOn && i<= numAppointmentMaxPerDay
                             && w - yAdd > maxTinyApptWidth){
 
-                        g.Clip = new Region(new Rectangle(x + 1, y + 1, days[dayOfWeek].Size.Width - 1, ht));
+                        g.SetClip(new Rectangle(x + 1, y + 1, days[dayOfWeek].Size.Width - 1, ht));
 
                         int apptHour = a.Start.Hour % 12;
                         if(apptHour == 0) apptHour = 12;
@@ -547,7 +547,7 @@ namespace DateLensApp {
                 g.DrawRectangle(blackPen, detailRect.X, detailRect.Y, detailRect.Width,
                     detailRect.Height);
 
-                g.Clip = new Region(detailRect);
+                g.SetClip(detailRect);
                 g.DrawString(detailAppt.Subject, dayFont3, blackBrush, detailRect.X + xOffset,
                     detailRect.Y);
                 g.ResetClip();

@@ -146,7 +146,7 @@ namespace DateLensApp
 
         public static FixedPoint operator /(FixedPoint fp1, FixedPoint fp2)
         {
-            fp1.num = (fp1.num / fp2.num) << PlatformConstants.SHIFT_BITS;
+            fp1.num = (fp1.num << PlatformConstants.SHIFT_BITS) / fp2.num;
             return fp1;
         }
 

@@ -100,6 +100,7 @@ namespace DateLensApp
 			g.SetClip(new Rectangle(x, y, width, height), CombineMode.Intersect);
 			renderer.Draw(g, ink.Strokes);
 			g.Clip = clip;
+			clip.Dispose();
 		}
 
         protected bool ScaleInterlivingInk(Graphics g, Point p, float scaleH, float scaleF, Rectangle targetRect)

@@ -166,6 +166,7 @@ namespace DateLensApp
 
 
             MRectangle[] mrects = designs[designNum].MRects;
+            instanceRects.Clear();
             InstanceRectangle rect;
             bool first;
             int week, day;
@@ -284,6 +285,7 @@ namespace DateLensApp
                 g3 = lerp(t, g1, g2);
                 b3 = lerp(t, b1, b2);
                 tempColor = Color.FromArgb(r3, g3, b3);
+                if (rect.Brush != null) rect.Brush.Dispose();
                 rect.Brush = new SolidBrush(tempColor);
             }
 
@@ -301,6 +303,7 @@ namespace DateLensApp
                     g1 = lerp(t, 255, g1);
                     b1 = lerp(t, 255, b1);
                     tempColor = Color.FromArgb(r1, g1, b1);
+                    if (mline.Pen != newPens[i]) mline.Pen.Dispose();
                     mline.Pen = new Pen(tempColor);
                     i++;
                 }

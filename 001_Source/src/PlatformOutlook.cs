@@ -335,6 +335,7 @@ namespace DateLensApp
         public void AddOutlookEventListener(OutlookEventListener listener, Folder folder)
         {
             this.aFolder = (folder == null) ? this.ApptsFolder : GetOutlookFolder(folder);
+            if (this.aFolder == null) this.aFolder = this.ApptsFolder;
             this.aCollection = this.aFolder.Items;
             this.itemAddHandler = new ItemsEvents_ItemAddEventHandler(listener.Items_ItemAdd);
             this.itemChangeHandler = new ItemsEvents_ItemChangeEventHandler(listener.Items_ItemChange);
@@ -376,7 +377,7 @@ namespace DateLensApp
         {
             try
             {
-                AppointmentItem appt = (AppointmentItem) this.objNS.GetItemFromID(entryID.ID, this.objNS.GetDefaultFolder(OlDefaultFolders.olFolderCalendar).StoreID);
+                AppointmentItem appt = (AppointmentItem) this.objNS.GetItemFromID(entryID.ID, (this.aFolder ?? this.objNS.GetDefaultFolder(OlDefaultFolders.olFolderCalendar)).StoreID);
                 return appt;
             }
             catch (System.Exception)

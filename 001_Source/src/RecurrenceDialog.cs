@@ -372,7 +372,9 @@ namespace DateLensApp
 		private void InitMonthlyRecurrence(MonthlyRecurrence mRecurrence)
 		{
 			Utils.SelectItem(cmbDayOfMonthNum, mRecurrence.DayOfMonth.ToString());
-			Utils.SelectItem(cmbIntervalMonth, mRecurrence.Interval.ToString());
+			string strInterval = mRecurrence.Interval.ToString();
+			Utils.SelectItem(cmbIntervalMonth, strInterval);
+			txtIntervalMonth.Text = strInterval;
 			tabRecurrence.SelectedIndex = tabRecurrence.TabPages.IndexOf(tabMonthly);
 		}
 

@@ -18,7 +18,7 @@ namespace DateLensApp
 		}
 
 		Control control;
-		Queue argumentInvokeList = new Queue();
+		Queue argumentInvokeList = Queue.Synchronized(new Queue());
 
 		public ControlInvoker(Control control)
 		{

@@ -1464,7 +1464,7 @@ namespace DateLensApp
 
 		protected override void DrawClippedDayOfMonthNumber(Graphics g, int h, Date date, int x, int y, int width, Font font)
 		{
-			g.Clip = new Region(new System.Drawing.Rectangle(x+1,y+1,width,h));
+			g.SetClip(new System.Drawing.Rectangle(x+1,y+1,width,h));
 
 			DrawDayOfMonthNumber(g, date, x, y, font);
 
@@ -1567,7 +1567,7 @@ namespace DateLensApp
 			int wkY = this.weeks[this.LocalWeekToGlobal(weekNum)].Y;
 			int weekTopY = wkY;
 
-			g.Clip = new Region(new System.Drawing.Rectangle(x+1,weekTopY+1,days[dayOfWeek].Size.Width - 1,h));
+			g.SetClip(new System.Drawing.Rectangle(x+1,weekTopY+1,days[dayOfWeek].Size.Width - 1,h));
 	
 			int dateTopY = weekTopY + MinDayOffset+1;
 

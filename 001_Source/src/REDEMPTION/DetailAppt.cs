@@ -349,7 +349,7 @@ namespace DateLensApp
 					this.cmbStatus.SelectedIndex == (int) parent.Status &&
 					this.chkReminder.Checked == parent.Reminder &&
 					(!this.chkReminder.Checked || (this.chkReminder.Checked && MinutesBeforeStart ==  parent.MinutesBeforeReminder)) &&
-					chkPrivate.Checked == appt.PrivateAppt &&
+					chkPrivate.Checked == parent.PrivateAppt &&
                     this.txtDetailLocation.Text == parent.Location)
 				{
 					if(enteredAllDay || (!enteredAllDay && enteredParentStart == controlStartVals && enteredParentEnd == controlEndVals))
@@ -911,7 +911,7 @@ namespace DateLensApp
 				this.lblSimpleLocation.Location = new Point(this.tabDescription.Left + PlatformConstants.TABDESCRIPTION_XOFFSET, this.txtSimpleSubject.Bottom + 3);
 				this.txtSimpleLocation.Location = new Point(this.lblSimpleLocation.Right + TABPAGE_LBLFIELD_PADDING, this.cmbSimpleSubject.Bottom + 2);
 				this.txtSimpleLocation.Width = tPage.ClientSize.Width - this.lblSimpleLocation.Width - TABPAGE_LBLFIELD_PADDING + PlatformConstants.TABDESC_CMBOFFSET;
-                this.simpleTextBox.Location = new Point(this.tabDescription.Left + PlatformConstants.TABDESCRIPTION_XOFFSET, this.txtDetailLocation.Bottom + 2);
+                this.simpleTextBox.Location = new Point(this.tabDescription.Left + PlatformConstants.TABDESCRIPTION_XOFFSET, this.txtSimpleLocation.Bottom + 2);
 				this.simpleTextBox.Size = new Size(pnlSimpleEdit.Width - 4, pnlSimpleEdit.Height - this.txtSimpleSubject.Height - this.txtSimpleLocation.Height - 8);
 
 				// Set bounds for instance/series controlls
@@ -1301,6 +1301,7 @@ namespace DateLensApp
 			PlatformRecurrenceDialog recurrenceDialog = new PlatformRecurrenceDialog(recPattern, dtpStarts.Value.Date, this);
 						
 			DialogResult result = recurrenceDialog.ShowDialog();
+			recurrenceDialog.Dispose();
 
 			return(result);
 		}

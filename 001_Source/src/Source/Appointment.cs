@@ -70,8 +70,8 @@ namespace DateLensApp
 		{
 			if (splitCharsArray == null)
 			{
-				splitCharsArray = new char[splitChars.Length];
-				splitChars.CopyTo(0, splitCharsArray, 0, splitChars.Length);
+				splitCharsArray = new char[splitChars.Length - 3];
+				splitChars.CopyTo(1, splitCharsArray, 0, splitChars.Length - 3);
 			}
 		}
         
@@ -92,8 +92,8 @@ namespace DateLensApp
 
 			this.timeAs = (TimeAs)timeAs;
 
-			splitCharsArray = new char[splitChars.Length];
-			splitChars.CopyTo(0, splitCharsArray, 0, splitChars.Length);
+			splitCharsArray = new char[splitChars.Length - 3];
+			splitChars.CopyTo(1, splitCharsArray, 0, splitChars.Length - 3);
 		}
         
 		public virtual Object Clone()
@@ -660,7 +660,7 @@ namespace DateLensApp
 				i = subject.IndexOfAny(splitCharsArray, i + 1);
 				for (; i > 0 && i < subject.Length - 1; ++i)
 				{
-					if (Appointment.splitChars.IndexOf(subject[i]) == -1)
+					if (Array.IndexOf(splitCharsArray, subject[i]) == -1)
 					{
 						break;
 					}
@@ -1068,7 +1068,7 @@ namespace DateLensApp
 				{
 					if (Subject != "")
 					{
-						g.Clip = new Region(textRect);
+						g.SetClip(textRect);
 					}
 				}
 				g.DrawString(wrappedAppointmentString, font, brush, textRect.X, textRect.Y);
@@ -1095,7 +1095,7 @@ namespace DateLensApp
 			}
 			else if (allDayEvent)
 			{
-				rect.Width = (int)Math.Min(subjectWidth, width);
+				rect.Width = subjectWidth + markWidth;
 			}
 
 			rect.Height = retHeight;
@@ -1104,7 +1104,7 @@ namespace DateLensApp
 			{
 				if (largeRectValid == true)
 				{
-					g.Clip = new Region(rect);
+					g.SetClip(rect);
 				}
 				DrawMatch(g, font, x + 2, (int)(y + (size.Height / 2.0f - 3)));
 				if (largeRectValid == true)

@@ -656,8 +656,10 @@ namespace DateLensApp
 				{
 					InkMode = PenInkMode.Draw;
 					if(lastPressedInkButton != null)
+					{
 						lastPressedInkButton.Pressed = false;
-					Invalidate(lastPressedInkButton.Bounds);
+						Invalidate(lastPressedInkButton.Bounds);
+					}
 					lastPressedInkButton  = btnPen;
 				}
 			}
@@ -667,8 +669,10 @@ namespace DateLensApp
 				{
 					InkMode = PenInkMode.Erase;
 					if(lastPressedInkButton != null)
+					{
 						lastPressedInkButton.Pressed = false;
-					Invalidate(lastPressedInkButton.Bounds);
+						Invalidate(lastPressedInkButton.Bounds);
+					}
 					lastPressedInkButton  = btnEraser;
 				}
 			}

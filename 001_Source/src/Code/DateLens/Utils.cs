@@ -14,7 +14,7 @@ namespace DateLensApp
 		public static string ClipString( Graphics g, string text, int width, Font font )
 		{
 			string retVal = "";
-			SizeF charSize = g.MeasureString( text[0].ToString(), font );
+			SizeF charSize = text.Length == 0 ? SizeF.Empty : g.MeasureString( text[0].ToString(), font );
 			float runningWidth = 0;
 
 			int i = 0;
@@ -56,7 +56,7 @@ namespace DateLensApp
 				}
 			}  
 		
-			if( regExp.IndexOf( text[text.Length-1].ToString().ToUpper() ) == -1 )
+			if( text.Length > 0 && regExp.IndexOf( text[text.Length-1].ToString().ToUpper() ) == -1 )
 			{
 				temp.Add( text.Substring( j, text.Length - j ) );
 			}

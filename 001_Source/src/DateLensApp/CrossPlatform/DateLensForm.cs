@@ -361,9 +361,11 @@ namespace DateLensApp
 			} else if (menuString == "About...") {
 					About myAbout = new About();
 					myAbout.ShowDialog();
+					myAbout.Dispose();
 			} else if (menuString == "Preferences...") {
 					PlatformPreferences myPrefs = new PlatformPreferences(dateLensControl);
 					myPrefs.ShowDialog();
+					myPrefs.Dispose();
 			} 
 		}
 

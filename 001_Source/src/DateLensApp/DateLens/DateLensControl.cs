@@ -359,7 +359,7 @@ namespace DateLensApp
 
 							currentCalendar = new Folder(val, path, "", "");
 						}
-						if(s == "SHOWTEXT")
+						else if(s == "SHOWTEXT")
 							wideTextOn=(val=="1");
 						else if(s == "HOMEVIEW")
 						{
@@ -408,7 +408,7 @@ namespace DateLensApp
 			{
 				pStream=new FileStream(preferences,FileMode.Create,FileAccess.Write);
 			} 
-			catch(System.Security.SecurityException e)
+			catch(System.Exception e) when (e is System.Security.SecurityException || e is UnauthorizedAccessException)
 			{
 				MessageBox.Show("Unable to write preferences.\n\n"+e.Message);
 				return;

@@ -680,9 +680,10 @@ namespace DateLensApp
 		{
 			PauseOutlookEvents();			
 			AppointmentItem apptItem = platformOutlook.GetAppointmentFromOid(oid);
-			bool ret = apptItem.IsRecurring;
+			bool ret = apptItem != null && apptItem.IsRecurring;
 			//release com object
-			Marshal.ReleaseComObject(apptItem);
+			if(apptItem != null)
+				Marshal.ReleaseComObject(apptItem);
 			apptItem = null;
 			ResumeOutlookEvents();
 			return ret;

@@ -92,7 +92,7 @@ namespace DateLensApp
 			foreach (Image digitImage in digits)
 			{
 				monthYearImageG.DrawImage(digitImage, 0, y);
-				y += digitImage.Height;
+				y += digitImage.Height + YEAR_DIGIT_SPACING;
 			}
 
 			monthYearImageG.Dispose();

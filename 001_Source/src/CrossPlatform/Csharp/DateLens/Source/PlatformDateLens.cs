@@ -231,7 +231,7 @@ namespace DateLensApp
 			{
 				f = new FileStream(windowDims, FileMode.Create, FileAccess.Write);
 			}
-			catch(System.Security.SecurityException sse)
+			catch(System.Exception sse) when (sse is System.Security.SecurityException || sse is UnauthorizedAccessException)
 			{
 				System.Windows.Forms.MessageBox.Show("Unable to write preferences.\n\n" + sse.Message);
 				return;

@@ -87,6 +87,7 @@ namespace DateLensApp
 		{
 			CalendarChooser calendarChooser = new CalendarChooser(this);
 			calendarChooser.ShowDialog();	// show the calendar chooser as a modal dialog
+			calendarChooser.Dispose();
 		}
 
 
