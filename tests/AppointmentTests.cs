@@ -287,7 +287,7 @@ public class AppointmentTests
 			Assert.True(App.Field<TabControl>(dialog, "tabRecurrence").SelectedIndex == 2 && App.Field<RadioButton>(dialog, "rdoIntervalDayOfMonth").Checked);
 			Assert.Equal(values, combos.Select(c => App.Field<ComboBox>(dialog, c).Text));
 
-			// A day-of-month pattern whose interval the list does not hold keeps it through Finish.
+			// a day-of-month pattern whose interval the list does not hold keeps it through Finish
 			dialog = new PlatformRecurrenceDialog(new MonthlyRecurrence(today, 6, 15, today, today), today, view);
 			dialog.Show();
 			App.Field<Button>(dialog, "btnFinishTwo").PerformClick();
