@@ -1,5 +1,5 @@
 // Stand-in for Redemption (the Outlook security wrapper library), which cannot be had here.
-// The project's own 002_C/src/lib/C_/Interop.Redemption.cs declares part of Redemption and names the empty
+// The project's own Redemption/Interop.Redemption.cs declares part of Redemption and names the empty
 // interfaces below, which nothing calls. SafeAppointmentItem reads and writes the body of the Outlook
 // appointment it wraps (there is no security prompt to avoid here); MAPIUtils has no MAPI session to clean up.
 using Microsoft.Office.Interop.Outlook;
