@@ -394,7 +394,7 @@ namespace DateLensApp
 					{
 						for( int j = 0; j < numDays; ++j )
 						{
-							CheckBoxItem c = days[j] as CheckBoxItem;
+							CheckBoxItem c = days[j];
 							if( c.Expanded )
 							{
 								numExpandedDays++;
@@ -681,7 +681,7 @@ namespace DateLensApp
 
 		public virtual void RelayoutRequest( bool animate )
 		{
-			if( !relayoutRequest && animate != false )
+			if( !relayoutRequest && animate )
 			{
 				relayoutAnimateRequest = true ;
 				relayoutRequest	= false;
@@ -742,13 +742,13 @@ namespace DateLensApp
 				{
 					for( int w = 0; w < numWeeks; ++w )
 					{
-						int count = LocalWeekToGlobal(w);
+						int globalWeek = LocalWeekToGlobal(w);
 						for( int d = 0; d < numDays; ++d )
 						{
 							int x = days[d].Location.X;
-							int y = weeks[count].Location.Y;
+							int y = weeks[globalWeek].Location.Y;
 							int width = days[d].Width ;
-							int height = weeks[count].Size.Height ;
+							int height = weeks[globalWeek].Size.Height ;
 
 
 							Rectangle area = new Rectangle( x, y, width, height );
@@ -762,7 +762,7 @@ namespace DateLensApp
 								w_     = numberWidth;
 								h_     = numberHeight;
 							}
-							else if( weeks[count].Expanded ) 
+							else if( weeks[globalWeek].Expanded ) 
 							{
 								f = expandLargeFont;
 								w_ = expandedWidth;
@@ -777,7 +777,7 @@ namespace DateLensApp
 
 							if( area.IntersectsWith(clipRectangle) )
 							{
-								if( weeks[count].Size.Height > MIN_DRAW_DATE_SIZE )
+								if( weeks[globalWeek].Size.Height > MIN_DRAW_DATE_SIZE )
 								{
 									DrawDate( g, d, w, f, w_, h_ );
 								}
@@ -787,7 +787,7 @@ namespace DateLensApp
 				}
 				else
 				{
-					int count = LocalWeekToGlobal(activeDate.WeekNum);
+					int globalWeek = LocalWeekToGlobal(activeDate.WeekNum);
 					Font f;
 					int w_, h_;
 
@@ -797,7 +797,7 @@ namespace DateLensApp
 						w_     = numberWidth;
 						h_     = numberHeight;
 					}
-					else if( weeks[count].Expanded ) 
+					else if( weeks[globalWeek].Expanded ) 
 					{
 						f = expandLargeFont;
 						w_ = expandedWidth;
@@ -810,7 +810,7 @@ namespace DateLensApp
 						h_ = collapsedHeight;
 					}
 
-					if( weeks[count].Size.Height > MIN_DRAW_DATE_SIZE )
+					if( weeks[globalWeek].Size.Height > MIN_DRAW_DATE_SIZE )
 					{
 						DrawDate( g, ActiveDate.DayNum, activeDate.WeekNum, f, w_, h_ );
 					}

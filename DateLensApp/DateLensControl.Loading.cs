@@ -9,67 +9,10 @@ using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace DateLensApp
 {
-	#region Class definition
 	public abstract partial class DateLensControl : System.Windows.Forms.Control
 	{
-		#endregion
 
 		#region Private Instance Methods
-
-        void LoadImages2() {
-
-            this.upArrowImage = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLensApp.DateLens.CrossPlatform.images.upArrow.bmp"));
-
-            this.downArrowImage = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLensApp.DateLens.CrossPlatform.images.downArrow.bmp"));
-            this.homeUpImage = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLensApp.DateLens.CrossPlatform.images.home.gif"));
-            this.homeImage = homeUpImage;
-            this.homePressedImage = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLensApp.DateLens.CrossPlatform.images.homePressed.gif"));
-            this.d0Image = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images2.0.bmp"));
-            this.d1Image = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images2.1.bmp"));
-            this.d2Image = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images2.2.bmp"));
-            this.d3Image = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images2.3.bmp"));
-            this.d4Image = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images2.4.bmp"));
-            this.d5Image = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images2.5.bmp"));
-            this.d6Image = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images2.6.bmp"));
-            this.d7Image = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images2.7.bmp"));
-            this.d8Image = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images2.8.bmp"));
-            this.d9Image = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images2.9.bmp"));
-            this.janImage = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images2.Jan.bmp"));
-            this.febImage = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images2.Feb.bmp"));
-            this.marImage = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images2.Mar.bmp"));
-            this.aprImage = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images2.Apr.bmp"));
-            this.mayImage = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images2.May.bmp"));
-            this.junImage = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images2.Jun.bmp"));
-            this.julImage = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images2.Jul.bmp"));
-            this.augImage = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images2.Aug.bmp"));
-            this.sepImage = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images2.Sep.bmp"));
-            this.octImage = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images2.Oct.bmp"));
-            this.novImage = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images2.Nov.bmp"));
-            this.decImage = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images2.Dec.bmp"));
-            this.weekdaysImage = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images2.Weekdays.bmp"));
-            this.weekendsImage = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images2.Weekends.bmp"));
-            this.monImage = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images2.Mon.bmp"));
-            this.tueImage = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images2.Tue.bmp"));
-            this.wedImage = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images2.Wed.bmp"));
-            this.thuImage = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images2.Thu.bmp"));
-            this.friImage = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images2.Fri.bmp"));
-            this.satImage = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images2.Sat.bmp"));
-            this.sunImage = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images2.Sun.bmp"));
-			
-			this.upButtonImage = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images.upButton.bmp"));
-			this.upButtonPressedImage = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images.upButtonPressed.bmp"));
-			this.downButtonImage = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images.downButton.bmp"));
-			this.downButtonPressedImage = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images.downButtonPressed.bmp"));
-			this.leftButtonImage = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images.leftButton.bmp"));
-			this.leftButtonPressedImage = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images.leftButtonPressed.bmp"));
-			this.rightButtonImage = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images.rightButton.bmp"));
-			this.rightButtonPressedImage = new Bitmap(this.GetType().Module.Assembly.GetManifestResourceStream("DateLens.CrossPlatform.images.rightButtonPressed.bmp"));
-
-			this.upBtnImage = upButtonImage;
-			this.downBtnImage = downButtonImage;
-			this.leftBtnImage = leftButtonImage;
-			this.rightBtnImage = rightButtonImage;
-		}
 
 		protected Image GetMonthYearImage(int month, int year)
 		{
@@ -241,15 +184,13 @@ namespace DateLensApp
 		//------------------------------------------------------------------------------------
 		private int FirstWeekOfMonth(System.DateTime dateTime)
 		{
-			System.DateTime inputDateTime = dateTime;
-			System.DateTime beginningOfMonthDateTime = new DateTime(inputDateTime.Year, inputDateTime.Month, 1, 0, 0, 0);
+			System.DateTime beginningOfMonthDateTime = new DateTime(dateTime.Year, dateTime.Month, 1, 0, 0, 0);
 			return GetWeekNum(beginningOfMonthDateTime);
 		}
 		//------------------------------------------------------------------------------------
 		private int LastWeekNMonthsFrom(int numMonths, System.DateTime dateTime)
 		{
-			System.DateTime inputDateTime = dateTime;
-			System.DateTime beginningOfMonthDateTime = new DateTime(inputDateTime.Year, inputDateTime.Month, 1, 0, 0, 0);
+			System.DateTime beginningOfMonthDateTime = new DateTime(dateTime.Year, dateTime.Month, 1, 0, 0, 0);
 			System.DateTime workingDateTime;
 			System.DateTime endMonthDateTime;
 			if(beginningOfMonthDateTime.DayOfWeek != DayOfWeek.Sunday)
@@ -261,15 +202,15 @@ namespace DateLensApp
 				workingDateTime = beginningOfMonthDateTime.AddDays(-6);
 			}
 
-			int numDaysApart = 0;
+			int weeksApart = 0;
 			endMonthDateTime = beginningOfMonthDateTime.AddMonths(numMonths);
 			while(workingDateTime < endMonthDateTime)
 			{
 				workingDateTime = workingDateTime.AddDays(7);
-				numDaysApart += 1;
+				weeksApart += 1;
 			}
 			//outlook sundays are last day of week..
-			return numDaysApart - 1;
+			return weeksApart - 1;
 		}
 
 		public void InitializeCalendar(PlatformOutlook platformOutlook, Folder folder)
@@ -357,42 +298,42 @@ namespace DateLensApp
 						{
 							if((apptItem is Outlook.AppointmentItem))
 							{
-								Outlook.AppointmentItem apptItem2 = (Outlook.AppointmentItem)apptItem;
-								if(!firstLoaded || !apptsList.ContainsKey(apptItem2.EntryID) 
-										|| apptItem2.Start != ((Appointment)apptsList[apptItem2.EntryID]).Start )
+								Outlook.AppointmentItem oAppt = (Outlook.AppointmentItem)apptItem;
+								if(!firstLoaded || !apptsList.ContainsKey(oAppt.EntryID) 
+										|| oAppt.Start != ((Appointment)apptsList[oAppt.EntryID]).Start )
 								{
-									string subject = apptItem2.Subject == null ? "": apptItem2.Subject;
-									string location = apptItem2.Location == null ? "": apptItem2.Location;
+									string subject = oAppt.Subject == null ? "": oAppt.Subject;
+									string location = oAppt.Location == null ? "": oAppt.Location;
 
 									// this is especially slow for recurring appointments
-									string apptBody = platformOutlook.GetBody(apptItem2);
+									string apptBody = platformOutlook.GetBody(oAppt);
 
-									MicrosoftInk.Ink ink = GetInkFromAppt(apptItem2);
+									MicrosoftInk.Ink ink = GetInkFromAppt(oAppt);
 									Appointment appt;
 									if (ink != null)
 									{
 										appt = new InkAppointment(subject, apptBody,
-											location, apptItem2.Start, apptItem2.End, apptItem2.AllDayEvent, apptItem2.BusyStatus,
-											new ItemKey(apptItem2.EntryID), apptItem2.ReminderSet,
-											apptItem2.ReminderMinutesBeforeStart, apptItem2.Sensitivity == Outlook.OlSensitivity.olPrivate, ink);
+											location, oAppt.Start, oAppt.End, oAppt.AllDayEvent, oAppt.BusyStatus,
+											new ItemKey(oAppt.EntryID), oAppt.ReminderSet,
+											oAppt.ReminderMinutesBeforeStart, oAppt.Sensitivity == Outlook.OlSensitivity.olPrivate, ink);
 										this.GetDate(appt.Start).InkAppointment = ((InkAppointment)appt);
 									}
 									else
 									{
 										appt = new Appointment(subject, apptBody,
-											location, apptItem2.Start, apptItem2.End, apptItem2.AllDayEvent, apptItem2.BusyStatus,
-											new ItemKey(apptItem2.EntryID), apptItem2.ReminderSet,
-											apptItem2.ReminderMinutesBeforeStart, apptItem2.Sensitivity == Outlook.OlSensitivity.olPrivate);
+											location, oAppt.Start, oAppt.End, oAppt.AllDayEvent, oAppt.BusyStatus,
+											new ItemKey(oAppt.EntryID), oAppt.ReminderSet,
+											oAppt.ReminderMinutesBeforeStart, oAppt.Sensitivity == Outlook.OlSensitivity.olPrivate);
 										AddApptToDisplay(appt, false);
 									}
 
-									if (apptsList.ContainsKey(apptItem2.EntryID))
+									if (apptsList.ContainsKey(oAppt.EntryID))
 									{
-										apptsList[apptItem2.EntryID] = appt;
+										apptsList[oAppt.EntryID] = appt;
 									}
 									else
 									{
-										apptsList.Add(apptItem2.EntryID, appt);
+										apptsList.Add(oAppt.EntryID, appt);
 									}
 							
 									if(!firstLoaded)
@@ -471,39 +412,39 @@ namespace DateLensApp
 			{
 				if((apptItem is Outlook.AppointmentItem))
 				{
-					Outlook.AppointmentItem apptItem2 = (Outlook.AppointmentItem)apptItem;
-					if(!firstLoaded || !apptsList.ContainsKey(apptItem2.EntryID) 
-						|| apptItem2.Start != ((Appointment)apptsList[apptItem2.EntryID]).Start )
+					Outlook.AppointmentItem oAppt = (Outlook.AppointmentItem)apptItem;
+					if(!firstLoaded || !apptsList.ContainsKey(oAppt.EntryID) 
+						|| oAppt.Start != ((Appointment)apptsList[oAppt.EntryID]).Start )
 					{
-                        string subject = apptItem2.Subject == null ? "" : apptItem2.Subject;
-                        string location = apptItem2.Location == null ? "" : apptItem2.Location;
+                        string subject = oAppt.Subject == null ? "" : oAppt.Subject;
+                        string location = oAppt.Location == null ? "" : oAppt.Location;
 
 						// this is especially slow for recurring appointments
-						string apptBody = platformOutlook.GetBody(apptItem2);
+						string apptBody = platformOutlook.GetBody(oAppt);
 
-                        MicrosoftInk.Ink ink = GetInkFromAppt(apptItem2);
+                        MicrosoftInk.Ink ink = GetInkFromAppt(oAppt);
                         Appointment appt;
                         if( ink != null ) {
                             appt = new InkAppointment(subject, apptBody, 
-                                location, apptItem2.Start, apptItem2.End, apptItem2.AllDayEvent, apptItem2.BusyStatus,
-                                new ItemKey(apptItem2.EntryID), apptItem2.ReminderSet,
-                                apptItem2.ReminderMinutesBeforeStart, apptItem2.Sensitivity == Outlook.OlSensitivity.olPrivate, ink);
+                                location, oAppt.Start, oAppt.End, oAppt.AllDayEvent, oAppt.BusyStatus,
+                                new ItemKey(oAppt.EntryID), oAppt.ReminderSet,
+                                oAppt.ReminderMinutesBeforeStart, oAppt.Sensitivity == Outlook.OlSensitivity.olPrivate, ink);
                             this.GetDate(appt.Start).InkAppointment = ((InkAppointment)appt);
                         } else {
                             appt = new Appointment(subject, apptBody,
-                                location, apptItem2.Start, apptItem2.End, apptItem2.AllDayEvent, apptItem2.BusyStatus,
-                                new ItemKey(apptItem2.EntryID), apptItem2.ReminderSet,
-                                apptItem2.ReminderMinutesBeforeStart, apptItem2.Sensitivity == Outlook.OlSensitivity.olPrivate);
+                                location, oAppt.Start, oAppt.End, oAppt.AllDayEvent, oAppt.BusyStatus,
+                                new ItemKey(oAppt.EntryID), oAppt.ReminderSet,
+                                oAppt.ReminderMinutesBeforeStart, oAppt.Sensitivity == Outlook.OlSensitivity.olPrivate);
                                 AddApptToDisplay(appt, false);
                         }
 
-						if (apptsList.ContainsKey(apptItem2.EntryID))
+						if (apptsList.ContainsKey(oAppt.EntryID))
 						{
-							apptsList[apptItem2.EntryID] = appt;
+							apptsList[oAppt.EntryID] = appt;
 						}
 						else
 						{
-							apptsList.Add(apptItem2.EntryID, appt);
+							apptsList.Add(oAppt.EntryID, appt);
 						}
 							
 						if(!firstLoaded)
@@ -533,9 +474,9 @@ namespace DateLensApp
 		{
 			// iterate through ink appts
 
-			int numWeeks = this.LastLoadedWeek - this.FirstLoadedWeek + 1;
+			int loadedWeeks = this.LastLoadedWeek - this.FirstLoadedWeek + 1;
 
-			for (int i = 0; i < numWeeks; ++i)
+			for (int i = 0; i < loadedWeeks; ++i)
 			{
 				for (int j = 0; j < this.NumDays; ++j)
 				{

@@ -7,8 +7,6 @@ using System.Windows.Forms;
 using Microsoft.Win32;
 using System.IO;
 using Redemption;
-using RDO = Redemption;
-using SIO = System.IO;
 
 namespace DateLensApp
 {
@@ -178,7 +176,7 @@ namespace DateLensApp
 										else
 											if(PickAppointment(pickedDate,e.X,e.Y))
 												Invalidate(new Rectangle(day.X, wk.Y, day.Width, wk.Height));
-										else if(!FocusDateMaximized && interactionMode == DateLensApp.DateLensControl.InteractionMode.Outlook)
+										else if(!FocusDateMaximized && interactionMode == InteractionMode.Outlook)
 										{
 											pickedItem = pickedDate;
 											pickType = PickType.DateBackground;
@@ -390,7 +388,7 @@ namespace DateLensApp
 					Invalidate( dayPicker.Rect );
 					return;
 				}
-				int d;
+				int distToRect;
 				int distClosest;
 				Appointment closestAppt;
 				Date date = null;
@@ -414,11 +412,11 @@ namespace DateLensApp
 											distClosest = -1;
 											foreach (Appointment a in date)
 											{
-												d = a.TinyRectDistance(moveX, moveY);
-												if (d > -1)
-													if ((distClosest == -1) || (d < distClosest))
+												distToRect = a.TinyRectDistance(moveX, moveY);
+												if (distToRect > -1)
+													if ((distClosest == -1) || (distToRect < distClosest))
 													{
-														distClosest = d;
+														distClosest = distToRect;
 														closestAppt = a;
 													}
 											}
@@ -646,7 +644,6 @@ namespace DateLensApp
 					Day day = days[ActiveDayNum];
 					CheckBoxItem week = weeks[LocalWeekToGlobal(ActiveDate.WeekNum)];
 					CalculateDateHeight(activeDate);
-					int dateHt = this.dateHt;
 					this.AnimateDetailAppt(appt, day.Location.X + 1, week.Location.Y + dateHt, day.Size.Width - 1, week.Size.Height - dateHt, true);
 				}
 			}
@@ -696,7 +693,7 @@ namespace DateLensApp
 												Appointment.SaveAndHideDetailView(true);
 											SetActiveDate(date);
 											FocusDate = true;
-											RelayoutRequest(animationSpeed != DateLensAnimationSpeed.NoAnimation ? true : false);
+											RelayoutRequest(animationSpeed != DateLensAnimationSpeed.NoAnimation);
 											OnInteraction(this, new InteractionEventArgs(InteractionEventArgs.InteractionType.FocusDate));
 									}
 										//If week square too small to be usable, then set to desired week
@@ -717,7 +714,7 @@ namespace DateLensApp
 											else
 												monthExpander[i].State = ButtonState.Normal;
 										}
-										RelayoutRequest(animationSpeed != DateLensAnimationSpeed.NoAnimation ? true : false);
+										RelayoutRequest(animationSpeed != DateLensAnimationSpeed.NoAnimation);
 									}
 									OnInteraction(this, new InteractionEventArgs(InteractionEventArgs.InteractionType.ActiveDate));
 								}
@@ -729,9 +726,9 @@ namespace DateLensApp
 
 				if(matchRect.Contains(e.X, e.Y))	
 				{
-					bool Match = a.Match;
+					bool matched = a.Match;
 					ClearAppointmentMatches();
-					if(Match)
+					if(matched)
 						MatchAppointment(a);
 					else
 						ClearMatch(a);
@@ -747,8 +744,6 @@ namespace DateLensApp
 				if (a.LargeViewContains(e.X, e.Y))
 				{
 					CalculateDateHeight(activeDate);
-					int dateHt = this.dateHt;
-
 					AnimateDetailAppt(a, day.Location.X + 1, cb.Location.Y + dateHt, day.Size.Width - 1, cb.Size.Height - dateHt, true);
 				}
 			}
@@ -914,7 +909,7 @@ namespace DateLensApp
 			if( normalCount == 2)
 				weekendExpander.State = ButtonState.Normal;
 
-			RelayoutRequest(animationSpeed != DateLensAnimationSpeed.NoAnimation ? true : false);
+			RelayoutRequest(animationSpeed != DateLensAnimationSpeed.NoAnimation);
 		}
 
 		public void weekdayStateChanged( Object sender, EventArgs e )
@@ -933,7 +928,7 @@ namespace DateLensApp
 					day.State = ButtonState.Normal;
 				}	
 			}
-			RelayoutRequest(animationSpeed != DateLensAnimationSpeed.NoAnimation ? true : false);
+			RelayoutRequest(animationSpeed != DateLensAnimationSpeed.NoAnimation);
 
 		}
         public void weekendStateChanged( Object sender, EventArgs e )
@@ -952,7 +947,7 @@ namespace DateLensApp
 					day.State = ButtonState.Normal;
 				}	
 			}
-			RelayoutRequest(animationSpeed != DateLensAnimationSpeed.NoAnimation ? true : false);
+			RelayoutRequest(animationSpeed != DateLensAnimationSpeed.NoAnimation);
 		}
 		public void weekStateChanged(Object sender, EventArgs e)
 		{
@@ -962,7 +957,7 @@ namespace DateLensApp
 			else
 				wCb.Expanded = false;
 	
-			RelayoutRequest(animationSpeed != DateLensAnimationSpeed.NoAnimation ? true : false);
+			RelayoutRequest(animationSpeed != DateLensAnimationSpeed.NoAnimation);
 		}
 	}
 }

@@ -941,18 +941,16 @@ namespace DateLensApp
 
 			if (expandView != ExpandType.Never)
 			{
-				ArrayList dates;
-
-				dates = FindMatchingDates(text, requireAllWords);
+				ArrayList matchingDates = FindMatchingDates(text, requireAllWords);
 
 				marks = new ArrayList();
 
-				foreach (DateTime d in dates)
+				foreach (DateTime d in matchingDates)
 				{
-					int d_week = GetWeekNum(d);
+					int week = GetWeekNum(d);
 
-					if (!marks.Contains(d_week))
-						marks.Add(d_week);
+					if (!marks.Contains(week))
+						marks.Add(week);
 				}
 			}
 			
@@ -989,11 +987,11 @@ namespace DateLensApp
 			
 			if (selectionStrings != null)
 			{
-				ArrayList dates = FindMatchingDates(selectionStrings, requireAllWords);
+				ArrayList matchingDates = FindMatchingDates(selectionStrings, requireAllWords);
 
 				marks = new ArrayList();
 
-				foreach (DateTime d in dates)
+				foreach (DateTime d in matchingDates)
 				{
 					int week = GetWeekNum(d);
 
@@ -1007,13 +1005,12 @@ namespace DateLensApp
 
 		public ArrayList FindMatchingDates(string[] texts, bool requireAllWords)
 		{
-			ArrayList temp = new ArrayList();
+			ArrayList matchingDates = new ArrayList();
 
 			foreach (Date date in dates)
 			{
 				foreach (Appointment appt in date)
 				{
-					Appointment appt2 = appt;
 					bool found = false;
 
 					if (requireAllWords)
@@ -1021,7 +1018,7 @@ namespace DateLensApp
 						found = true;
 						foreach (string text in texts)
 						{
-							if (!appt2.Contains(text))
+							if (!appt.Contains(text))
 							{
 								found = false;
 								break;
@@ -1032,7 +1029,7 @@ namespace DateLensApp
 					{
 						foreach (string text in texts)
 						{
-							if (appt2.Contains(text))
+							if (appt.Contains(text))
 							{
 								found = true;
 								break;
@@ -1042,15 +1039,14 @@ namespace DateLensApp
 
 					if (found)
 					{
-						DateTime start = appt2.Start;
-						DateTime end = appt2.End;
+						DateTime start = appt.Start;
+						DateTime end = appt.End;
 						DateTime current = start;
 						bool finished = false;
 
 						while (!finished)
 						{
-							DateTime ds = new DateTime(current.Year, current.Month, current.Day, 0, 0, 0);
-							temp.Add(ds);
+							matchingDates.Add(new DateTime(current.Year, current.Month, current.Day, 0, 0, 0));
 
 							if (current.Day == end.Day && current.Month == end.Month && current.Year == end.Year)
 							{
@@ -1071,7 +1067,7 @@ namespace DateLensApp
 				}
 			}
 
-			return temp;
+			return matchingDates;
 		}
 
 		public void setTipText()

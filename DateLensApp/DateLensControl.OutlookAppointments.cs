@@ -29,7 +29,7 @@ namespace DateLensApp
 			DateTime end				=	apptItem.End;
 
 			//find out how many days "end" is away from "start", to be used in recurrence
-			int numDays = (end.Date - start.Date).Days;
+			int spanDays = (end.Date - start.Date).Days;
 
 			if (apptItem.IsRecurring)
 			{
@@ -46,9 +46,9 @@ namespace DateLensApp
 				endDate = pattern.NoEndDate ? endDate : ((pattern.PatternEndDate > endDate) ? endDate : pattern.PatternEndDate);
 
 				//true when the original item starts and ends on the same day of the month
-				bool allDay = start.Day == end.Day; 
+				bool sameDay = start.Day == end.Day; 
 
-				int iday,im,iyear;				
+				int interval,im,dayOfMonth;				
 				//the start of the week, month or year currently being parsed
 				DateTime periodStart;
 
@@ -57,22 +57,22 @@ namespace DateLensApp
 				{
 					case OlRecurrenceType.olRecursDaily:
 						bool fWeekDay=false;
-						iday = pattern.Interval;
-						if(iday==0){
+						interval = pattern.Interval;
+						if(interval==0){
 							//Set to weekday
-							iday =1;
+							interval =1;
 							fWeekDay = true;
 						}
 						//keep the pattern's days: step from its start to the first one in range
-						startDate = startDate.AddDays((iday - (startDate - pattern.PatternStartDate).Days % iday) % iday);
+						startDate = startDate.AddDays((interval - (startDate - pattern.PatternStartDate).Days % interval) % interval);
 						while(startDate<=endDate)
 						{
 							DateTime date = new DateTime(startDate.Year, startDate.Month, startDate.Day, start.Hour, start.Minute, start.Second); 
 							DateTime endD = new DateTime(startDate.Year, startDate.Month, startDate.Day, end.Hour, end.Minute, end.Second);						
 							
-							if (!allDay)
+							if (!sameDay)
 							{
-								endD = endD.AddDays(numDays);
+								endD = endD.AddDays(spanDays);
 							}
 
 							// if not fWeekDay add appointment if it doesnt fall on weekend
@@ -85,11 +85,11 @@ namespace DateLensApp
 									appts.Add(appt);
 								}
 							}
-							startDate = startDate.AddDays(iday);
+							startDate = startDate.AddDays(interval);
 						}
 						break;
 					case OlRecurrenceType.olRecursWeekly:
-						iday = pattern.Interval;
+						interval = pattern.Interval;
 						im = (int)pattern.DayOfWeekMask;
 
 						//back up to the first day of the pattern's first week (sunday, as Outlook counts weeks)
@@ -114,12 +114,12 @@ namespace DateLensApp
 									date = date.AddDays(offset);
 									DateTime endD = new DateTime(date.Year, date.Month, date.Day, end.Hour, end.Minute, end.Second);
 							
-									if (!allDay)
+									if (!sameDay)
 									{
-										endD = endD.AddDays(numDays);
+										endD = endD.AddDays(spanDays);
 									}
-									DateTime blah = new DateTime(date.Year, date.Month, date.Day);
-									if ( (blah >= startDate) && (blah <= endDate))
+									DateTime instanceDay = new DateTime(date.Year, date.Month, date.Day);
+									if ( (instanceDay >= startDate) && (instanceDay <= endDate))
 									{
 										Appointment appt = new Appointment(subject, body, location, date, endD, apptItem.AllDayEvent, apptItem.BusyStatus, new ItemKey(apptItem.EntryID), apptItem.ReminderSet, apptItem.ReminderMinutesBeforeStart, apptItem.Sensitivity == OlSensitivity.olPrivate);
 
@@ -131,13 +131,13 @@ namespace DateLensApp
 								}
 								offset = (offset == 6) ? 0 : offset + 1;
 							}
-							periodStart = periodStart.AddDays(7 * iday);
+							periodStart = periodStart.AddDays(7 * interval);
 						}
 
 						break;
 					case OlRecurrenceType.olRecursMonthly:
-						iday = pattern.Interval;
-						iyear = pattern.DayOfMonth;
+						interval = pattern.Interval;
+						dayOfMonth = pattern.DayOfMonth;
 
 						//back up to the first day of the pattern's first month
 						periodStart = pattern.PatternStartDate.AddDays(-pattern.PatternStartDate.Day + 1);
@@ -146,22 +146,22 @@ namespace DateLensApp
 							//put the date in the correct day of
 							//the current iteration of the month, then add the appointment
 							DateTime date;
-							if(iyear > DateTime.DaysInMonth(periodStart.Year, periodStart.Month))
+							if(dayOfMonth > DateTime.DaysInMonth(periodStart.Year, periodStart.Month))
 							{
 								date = new DateTime(periodStart.Year, periodStart.Month, DateTime.DaysInMonth(periodStart.Year, periodStart.Month), start.Hour, start.Minute, start.Second);																			
 							}
 							else
 							{
-								date = new DateTime(periodStart.Year, periodStart.Month, iyear, start.Hour, start.Minute, start.Second);								
+								date = new DateTime(periodStart.Year, periodStart.Month, dayOfMonth, start.Hour, start.Minute, start.Second);								
 							}
 							DateTime endD = new DateTime(date.Year, date.Month, date.Day, end.Hour, end.Minute, end.Second);						
 							
-							if (!allDay)
+							if (!sameDay)
 							{
-								endD = endD.AddDays(numDays);
+								endD = endD.AddDays(spanDays);
 							}
-							DateTime blah = new DateTime(date.Year, date.Month, date.Day);
-							if ( (blah >= startDate) && (blah <= endDate))
+							DateTime instanceDay = new DateTime(date.Year, date.Month, date.Day);
+							if ( (instanceDay >= startDate) && (instanceDay <= endDate))
 							{
 								Appointment appt = new Appointment(subject, body, location, date, endD, apptItem.AllDayEvent, apptItem.BusyStatus, new ItemKey(apptItem.EntryID), apptItem.ReminderSet, apptItem.ReminderMinutesBeforeStart, apptItem.Sensitivity == OlSensitivity.olPrivate);
 
@@ -170,12 +170,12 @@ namespace DateLensApp
 									appts.Add(appt);
 								}
 							}
-							periodStart = periodStart.AddMonths(iday);
+							periodStart = periodStart.AddMonths(interval);
 						}
 						break;
 					case OlRecurrenceType.olRecursMonthNth:
 						int  iInstance				=	pattern.Instance;
-						iday						=	pattern.Interval;
+						interval						=	pattern.Interval;
 						im							=	(int)pattern.DayOfWeekMask;
 
 						//back up to the first day of the pattern's first month
@@ -286,12 +286,12 @@ namespace DateLensApp
 							//Build appointment
 							DateTime endD = new DateTime(date.Year, date.Month, date.Day, end.Hour, end.Minute, end.Second);						
 							
-							if (!allDay)
+							if (!sameDay)
 							{
-								endD = endD.AddDays(numDays);
+								endD = endD.AddDays(spanDays);
 							}
-							DateTime blah = new DateTime(date.Year, date.Month, date.Day);
-							if ( (blah >= startDate) && (blah <= endDate))
+							DateTime instanceDay = new DateTime(date.Year, date.Month, date.Day);
+							if ( (instanceDay >= startDate) && (instanceDay <= endDate))
 							{
 								Appointment appt = new Appointment(subject, body, location, date, endD, apptItem.AllDayEvent, apptItem.BusyStatus, new ItemKey(apptItem.EntryID), apptItem.ReminderSet, apptItem.ReminderMinutesBeforeStart, apptItem.Sensitivity == OlSensitivity.olPrivate);
 
@@ -301,13 +301,13 @@ namespace DateLensApp
 								}
 							}
 
-							periodStart = periodStart.AddMonths(iday);
+							periodStart = periodStart.AddMonths(interval);
 						}
 
 						break;
 					case OlRecurrenceType.olRecursYearly:
 						im = pattern.MonthOfYear;
-						iyear = pattern.DayOfMonth;
+						dayOfMonth = pattern.DayOfMonth;
 
 						//back up to the first month and day of the year
 						periodStart = new DateTime(startDate.Year, 1, 1);
@@ -316,23 +316,23 @@ namespace DateLensApp
 							DateTime date;
 							//put the date in the correct day of
 							//the current iteration of the year, then add the appointment
-							if(iyear > DateTime.DaysInMonth(periodStart.Year, im))
+							if(dayOfMonth > DateTime.DaysInMonth(periodStart.Year, im))
 							{
 								date = new DateTime(periodStart.Year, im, DateTime.DaysInMonth(periodStart.Year, im), start.Hour, start.Minute, start.Second);
 							}
 							else
 							{
-								date = new DateTime(periodStart.Year, im, iyear, start.Hour, start.Minute, start.Second);
+								date = new DateTime(periodStart.Year, im, dayOfMonth, start.Hour, start.Minute, start.Second);
 							}
 							DateTime endD = new DateTime(date.Year, date.Month, date.Day, end.Hour, end.Minute, end.Second);						
 							
-							if (!allDay)
+							if (!sameDay)
 							{
-								endD = endD.AddDays(numDays);
+								endD = endD.AddDays(spanDays);
 							}
 
-							DateTime blah = new DateTime(date.Year, date.Month, date.Day);
-							if ( (blah >= startDate) && (blah <= endDate) )
+							DateTime instanceDay = new DateTime(date.Year, date.Month, date.Day);
+							if ( (instanceDay >= startDate) && (instanceDay <= endDate) )
 							{
 								Appointment appt = new Appointment(subject, body, location, date, endD, apptItem.AllDayEvent, apptItem.BusyStatus, new ItemKey(apptItem.EntryID), apptItem.ReminderSet, apptItem.ReminderMinutesBeforeStart, apptItem.Sensitivity == OlSensitivity.olPrivate);
 								if (!ExceptionOnDate(appointmentExceptions, appt.Start))
@@ -453,13 +453,13 @@ namespace DateLensApp
 							//Create appointment
 							DateTime endD = new DateTime(date.Year, date.Month, date.Day, end.Hour, end.Minute, end.Second);						
 							
-							if (!allDay)
+							if (!sameDay)
 							{
-								endD = endD.AddDays(numDays);
+								endD = endD.AddDays(spanDays);
 							}
 							
-							DateTime blah = new DateTime(date.Year, date.Month, date.Day);
-							if ( (blah >= startDate) && (blah <= endDate) )
+							DateTime instanceDay = new DateTime(date.Year, date.Month, date.Day);
+							if ( (instanceDay >= startDate) && (instanceDay <= endDate) )
 							{
 								Appointment appt = new Appointment(subject, body, location, date, endD, apptItem.AllDayEvent, apptItem.BusyStatus, new ItemKey(apptItem.EntryID), apptItem.ReminderSet, apptItem.ReminderMinutesBeforeStart, apptItem.Sensitivity == OlSensitivity.olPrivate);
 								if (!ExceptionOnDate(appointmentExceptions, appt.Start))
@@ -697,8 +697,8 @@ namespace DateLensApp
 		/// <returns>Appointment</returns>
 		public Appointment GetInstance(ItemKey oid, DateTime dateTime)
 		{
-			Date disp = GetDate(dateTime);
-			return disp.GetAppointmentFromOid(oid);
+			Date date = GetDate(dateTime);
+			return date.GetAppointmentFromOid(oid);
 		}
 
 		/// <summary>

@@ -8,7 +8,6 @@ using System.Drawing.Drawing2D;
 
 
 namespace DateLensApp {
-    #region Main Class, Constructor
     public abstract partial class DateLensControl : Control {
         protected void DrawDate(Graphics g, int dayOfWeek, int weekNum, Font baseFont, int mw, int mh){
             int globalWeek = LocalWeekToGlobal(weekNum);
@@ -17,9 +16,9 @@ namespace DateLensApp {
             int x = days[dayOfWeek].Location.X;
             int y = weeks[globalWeek].Location.Y;
             int ht = weeks[LocalWeekToGlobal(weekNum)].Size.Height - 1;
-            bool containsMidnight = false, focusUnderContinuation = false;
-            bool leftMark = false, rightMark = false;
-            int yOffset = 0;
+            bool dayBoxDrawn = false, drawTinyStyle = false;
+            bool apptsBeforeNine = false, apptsAfterFive = false;
+            int arrowWidth = 0;
 
             //Selection
             if(d.Selected){
@@ -61,10 +60,10 @@ namespace DateLensApp {
                     }
                 }
                 if(exactMatch || d.Selected) {
-                    DrawSelection(g, matchPen1, x, y, days[dayOfWeek].Size.Width,
+                    DrawSelection(g, exactMatchPen, x, y, days[dayOfWeek].Size.Width,
                         weeks[LocalWeekToGlobal(weekNum)].Size.Height);
                 } else if(inexactMatch) {
-                    DrawSelection(g, matchPen2, x, y, days[dayOfWeek].Size.Width,
+                    DrawSelection(g, inexactMatchPen, x, y, days[dayOfWeek].Size.Width,
                         weeks[LocalWeekToGlobal(weekNum)].Size.Height);
                 }
             }
@@ -87,36 +86,35 @@ namespace DateLensApp {
                                 FixedPoint adjustedApptStartHour = (a.AdjustedStartHour(d.DateTime));
                                 FixedPoint adjustedApptEndHour = (a.AdjustedEndHour(d.DateTime,
                                     true));
-                                if((float)adjustedApptEndHour <= startHour) leftMark = true;
-                                if((float)adjustedApptStartHour >= endHour) rightMark = true;
-                                if(leftMark) if(rightMark) break;
+                                if((float)adjustedApptEndHour <= startHour) apptsBeforeNine = true;
+                                if((float)adjustedApptStartHour >= endHour) apptsAfterFive = true;
+                                if(apptsBeforeNine) if(apptsAfterFive) break;
                             }
-                            if(leftMark || rightMark) {
-                                yOffset = LARGE_ARROW_WIDTH;
+                            if(apptsBeforeNine || apptsAfterFive) {
+                                arrowWidth = LARGE_ARROW_WIDTH;
                             }
                         }
                     }
                     //draw day box
-                    containsMidnight = true;
-                    DrawDay(g, d, x, dayOfWeek, ht, weekNum, yOffset,
-                        leftMark, rightMark, Mode != InteractionMode.Ink);
+                    dayBoxDrawn = true;
+                    DrawDay(g, d, x, dayOfWeek, ht, weekNum, arrowWidth,
+                        apptsBeforeNine, apptsAfterFive, Mode != InteractionMode.Ink);
                 } else if(Mode != InteractionMode.Ink){
                     g.SetClip(new Rectangle(x + 1, y + 1, days[dayOfWeek].Size.Width - 1, ht));
                     foreach(Appointment a in d) {
-                        Font temp = dayFont2;
                         if(a.AllDayEvent){
                             if(a.Subject == "") {
-                                top += a.DrawWithTime(g, temp, blackBrush, x + 3, top, 
+                                top += a.DrawWithTime(g, dayFont2, blackBrush, x + 3, top, 
                                     d.DateTime, (days[dayOfWeek].Width - 6));
                             } else {
-                                top += a.DrawWithTime(g, temp, blackBrush, x + 3, top,
+                                top += a.DrawWithTime(g, dayFont2, blackBrush, x + 3, top,
                                     d.DateTime,
                                     isAnimating ? 0 : (days[dayOfWeek].Width - 6));
                             }
                             top += 2;
                         }
                         else {
-                            top += a.DrawWithTime(g, temp, blackBrush, x + 3, top,
+                            top += a.DrawWithTime(g, dayFont2, blackBrush, x + 3, top,
                                     d.DateTime,
                                     isAnimating ? 0 : (days[dayOfWeek].Width - 6));
                         }
@@ -129,7 +127,7 @@ namespace DateLensApp {
                     weeks[LocalWeekToGlobal(weekNum)].Size.Height > mh + 4)) {
                 // draw tiny style for resized days
                 if(focusDate && ActiveDate == d){
-                    focusUnderContinuation = true;
+                    drawTinyStyle = true;
                 }
                 int top = y;
 
@@ -150,44 +148,44 @@ namespace DateLensApp {
                         FixedPoint adjustedApptEndHour = (a.AdjustedEndHour(d.DateTime,
                             true));
 
-                        if((float)adjustedApptEndHour <= startHour) leftMark = true;
-                        if((float)adjustedApptStartHour >= endHour) rightMark = true;
-                        if(leftMark) if(rightMark) break;
+                        if((float)adjustedApptEndHour <= startHour) apptsBeforeNine = true;
+                        if((float)adjustedApptStartHour >= endHour) apptsAfterFive = true;
+                        if(apptsBeforeNine) if(apptsAfterFive) break;
                     }
-                    if(leftMark || rightMark) yOffset = SMALL_ARROW_WIDTH;                                    
+                    if(apptsBeforeNine || apptsAfterFive) arrowWidth = SMALL_ARROW_WIDTH;                                    
                 }
-                int leftArrowX = x + days[dayOfWeek].Size.Width - SMALL_ARROW_WIDTH - 1;
-                int leftArrowY = y;
-                int rightArrowX = x + days[dayOfWeek].Size.Width - SMALL_ARROW_WIDTH
+                int upArrowX = x + days[dayOfWeek].Size.Width - SMALL_ARROW_WIDTH - 1;
+                int upArrowY = y;
+                int downArrowX = x + days[dayOfWeek].Size.Width - SMALL_ARROW_WIDTH
                     - 1;
-                int rightArrowY = y + ht - SMALL_ARROW_HEIGHT;
-                int yAdd = mw + monthNumberOffset;
+                int downArrowY = y + ht - SMALL_ARROW_HEIGHT;
+                int xAdd = mw + monthNumberOffset;
                 int topOffset = 2;
                 int topOffsetAdd = 0; int bottomOffsetAdd = 0;
 
-                FixedPoint heightAdd = (FixedPoint)y;
+                FixedPoint textY = (FixedPoint)y;
                 if(days[dayOfWeek].Size.Width <= mw + monthNumberOffset + 8){
-                    yAdd = 2;
+                    xAdd = 2;
                     topOffset = (int) System.Math.Min(g.MeasureString(d.DayOfMonthString,
                         baseFont).Height, ht - 2);
 
-                    heightAdd += topOffset;
+                    textY += topOffset;
                 
-                    yOffset = 0;
-                    leftArrowX = x + (days[dayOfWeek].Size.Width - SMALL_ARROW_WIDTH) / 2;
-                    rightArrowX = x + (days[dayOfWeek].Size.Width - SMALL_ARROW_WIDTH) / 2;
+                    arrowWidth = 0;
+                    upArrowX = x + (days[dayOfWeek].Size.Width - SMALL_ARROW_WIDTH) / 2;
+                    downArrowX = x + (days[dayOfWeek].Size.Width - SMALL_ARROW_WIDTH) / 2;
 
-                    if(leftMark) topOffsetAdd = SMALL_ARROW_HEIGHT;
-                    if(rightMark) bottomOffsetAdd = SMALL_ARROW_HEIGHT;
+                    if(apptsBeforeNine) topOffsetAdd = SMALL_ARROW_HEIGHT;
+                    if(apptsAfterFive) bottomOffsetAdd = SMALL_ARROW_HEIGHT;
                 }
             
-                leftArrowY += topOffset;
+                upArrowY += topOffset;
                 topOffset += topOffsetAdd + 1;
 
                 int allDayCount = 0;
                 bool firstTimedAppt = true;
 
-                int numAppointmentMaxPerDay = (int) System.Math.Max((origH-1)/(int)(dayFont1.Size
+                int numAppointmentMaxPerDay = System.Math.Max((origH-1)/(int)(dayFont1.Size
                         +2),1);
                 int i=1;
                 int height = h - topOffset - bottomOffsetAdd;
@@ -195,8 +193,8 @@ namespace DateLensApp {
                 if(height > 0) foreach(Appointment a in d) {
 
                     if(a.AllDayEvent){
-                        a.DrawTinyStyle(g, x + yAdd, y + 1 + topOffset + allDayCount,
-                            w - yAdd, height, d);
+                        a.DrawTinyStyle(g, x + xAdd, y + 1 + topOffset + allDayCount,
+                            w - xAdd, height, d);
                         allDayCount++;
                     }else{
                         int apptTop = top + topOffset;
@@ -208,13 +206,13 @@ namespace DateLensApp {
                             }
                         }
 
-                        if(w - yAdd > maxTinyApptWidth + yOffset){
-                            a.DrawTinyStyle(g, x + yAdd, apptTop, maxTinyApptWidth,
+                        if(w - xAdd > maxTinyApptWidth + arrowWidth){
+                            a.DrawTinyStyle(g, x + xAdd, apptTop, maxTinyApptWidth,
                                 (h1 - bottomOffsetAdd), d);
                         }
                         else{
-                            a.DrawTinyStyle(g, x + yAdd, apptTop,
-                                (w - yAdd - yOffset),
+                            a.DrawTinyStyle(g, x + xAdd, apptTop,
+                                (w - xAdd - arrowWidth),
                                 (h1 - bottomOffsetAdd), d);
                         }
                         firstTimedAppt = false;
@@ -222,7 +220,7 @@ namespace DateLensApp {
 
                     //Put Text next to tiny style if appropriate.
                     if(wideTextOn && i<= numAppointmentMaxPerDay
-                            && w - yAdd > maxTinyApptWidth){
+                            && w - xAdd > maxTinyApptWidth){
 
                         g.SetClip(new Rectangle(x + 1, y + 1, days[dayOfWeek].Size.Width - 1, ht));
 
@@ -236,127 +234,121 @@ namespace DateLensApp {
                         strStartHour += a.Subject;
 
                         g.DrawString(strStartHour, dayFont1, wideTextBrush,
-                                x + yAdd + maxTinyApptWidth + 2,
-                                (float) heightAdd);
+                                x + xAdd + maxTinyApptWidth + 2,
+                                (float) textY);
                         if(strStartHour!=""){
-                            heightAdd += dayFont1.Size + 2;
+                            textY += dayFont1.Size + 2;
                         }
                         g.ResetClip();
                     }
                     i++;
                 }
                 if(numAllDayAppts>=1 && y + topOffset + numAllDayAppts + 1 <= y + origH + 2){
-                    if(w - yAdd > maxTinyApptWidth + yOffset){
+                    if(w - xAdd > maxTinyApptWidth + arrowWidth){
 
                     int width = maxTinyApptWidth;
                     int numLine = (((d.NumCols - 1) * tinyConflictSpace));
 
                     width = (width - numLine) / d.NumCols * d.NumCols + numLine;
                     if(d.AllDaySelected) {
-                        g.FillRectangle(exactMatchBrush, x + yAdd -1, y + topOffset, width + 1, numAllDayAppts + 2);
-                        g.DrawRectangle(allDayPen, x + yAdd -1, y + topOffset - 1, width + 1, numAllDayAppts + 3);
+                        g.FillRectangle(exactMatchBrush, x + xAdd -1, y + topOffset, width + 1, numAllDayAppts + 2);
+                        g.DrawRectangle(allDayPen, x + xAdd -1, y + topOffset - 1, width + 1, numAllDayAppts + 3);
 
                     } else {
-                        g.FillRectangle(allDayBrush, x + yAdd, y + 1 + topOffset ,
+                        g.FillRectangle(allDayBrush, x + xAdd, y + 1 + topOffset ,
                             width - 1,  numAllDayAppts);
-                        g.DrawRectangle(allDayPen, x + yAdd, y + topOffset ,
+                        g.DrawRectangle(allDayPen, x + xAdd, y + topOffset ,
                             width - 1, numAllDayAppts + 1);
                     }
                     }else{
-                    int width = w - yAdd - yOffset;
+                    int width = w - xAdd - arrowWidth;
 
                     int numLine = (((d.NumCols - 1) * tinyConflictSpace));
 
                     width = (width - numLine) / d.NumCols * d.NumCols + numLine;
                     if(d.AllDaySelected) {
-                        g.FillRectangle(exactMatchBrush, x + yAdd -1, y + topOffset, width + 1, numAllDayAppts + 2);
-                        g.DrawRectangle(allDayPen, x + yAdd -1, y + topOffset - 1, width + 1, numAllDayAppts + 3);
+                        g.FillRectangle(exactMatchBrush, x + xAdd -1, y + topOffset, width + 1, numAllDayAppts + 2);
+                        g.DrawRectangle(allDayPen, x + xAdd -1, y + topOffset - 1, width + 1, numAllDayAppts + 3);
 
                     } else {
-                        g.FillRectangle(allDayBrush, x + yAdd, y + 1 + topOffset ,
+                        g.FillRectangle(allDayBrush, x + xAdd, y + 1 + topOffset ,
                             width ,  numAllDayAppts);
-                        g.DrawRectangle(allDayPen, x + yAdd, y + topOffset ,
+                        g.DrawRectangle(allDayPen, x + xAdd, y + topOffset ,
                             width - 1, numAllDayAppts + 1);
                     }
                     }
                 }
 
-                if(leftMark) {
-                    g.DrawImage(upArrowImage, new Rectangle(leftArrowX, leftArrowY,
+                if(apptsBeforeNine) {
+                    g.DrawImage(upArrowImage, new Rectangle(upArrowX, upArrowY,
                         SMALL_ARROW_WIDTH, SMALL_ARROW_HEIGHT), 1, 0,
                         SMALL_ARROW_WIDTH, SMALL_ARROW_HEIGHT, GraphicsUnit.Pixel,
                         imageAttributes);
                 }
-                if(rightMark) {
-                    g.DrawImage(downArrowImage, new Rectangle(rightArrowX, rightArrowY,
+                if(apptsAfterFive) {
+                    g.DrawImage(downArrowImage, new Rectangle(downArrowX, downArrowY,
                         SMALL_ARROW_WIDTH, SMALL_ARROW_HEIGHT), 1, 1,
                         SMALL_ARROW_WIDTH, SMALL_ARROW_HEIGHT, GraphicsUnit.Pixel,
                         imageAttributes);
                 }
             }
 
-            if(!containsMidnight) {
+            if(!dayBoxDrawn) {
                 DrawClippedDayOfMonthNumber(g, ht, d, x, y, days[dayOfWeek].Size.Width
                     - 1, baseFont);
             }
 
-            DrawMaxMinButton(g, x, y, d, focusUnderContinuation, dayOfWeek, ht);
-            {
-                {
-                    {
-                        if(interactionMode == InteractionMode.Ink || interactionMode == InteractionMode.OutlookAndInk) {
-                            DrawInkTools(g, x, y, d, focusUnderContinuation, dayOfWeek, ht);
-                            int h = (int)Math.Round(PlatformUtils.PixelAscent(baseFont) +
-                                PlatformUtils.PixelDescent(baseFont) + 4);
+            DrawMaxMinButton(g, x, y, d, drawTinyStyle, dayOfWeek, ht);
+            if(interactionMode == InteractionMode.Ink || interactionMode == InteractionMode.OutlookAndInk) {
+                DrawInkTools(g, x, y, d, drawTinyStyle, dayOfWeek, ht);
+                int h = (int)Math.Round(PlatformUtils.PixelAscent(baseFont) +
+                    PlatformUtils.PixelDescent(baseFont) + 4);
 
-                            CalculateDateHeight(d);
-                            int tempDateHt = dateHt;
-                            if(!containsMidnight) {
-                                tempDateHt = Math.Max(h, MinDayOffset);
+                CalculateDateHeight(d);
+                int tempDateHt = dateHt;
+                if(!dayBoxDrawn) {
+                    tempDateHt = Math.Max(h, MinDayOffset);
 
-                            } else {
-                                if(interactionMode != InteractionMode.Ink) {
+                } else {
+                    if(interactionMode != InteractionMode.Ink) {
 
-                                    int allDayNum = 0;
-                                    foreach(Appointment a in d) {
-                                        if(a.AllDayEvent) allDayNum++;
-                                    }
-                                    FixedPoint ratioHeight = (FixedPoint)(((float)allDayNum / 2) 
-                                        / ((float)(endHour - startHour + ((float)allDayNum / 2))));
-
-                                    int inkAreaStart = (int)Utils.Lerp(ratioHeight,
-                                        (FixedPoint)(y + tempDateHt),
-                                        (FixedPoint)(y + ht - 1));
-
-                                    tempDateHt += (inkAreaStart - (y + tempDateHt));
-                                }
-                            }
-
-                            int inkHeight = Math.Min(Math.Max(ht, minTextViewHeight),
-                                minAppointmentStyleHeight);
-
-             
-                            float ratio = (float)inkHeight /
-                                (float)minAppointmentStyleHeight;
-                            ratio = Math.Min(ratio, 1f);
-                            int inkPenSize = (int)Math.Round(Utils.Lerp(ratio,MIN_PEN_WIDTH, MAX_PEN_WIDTH));
-
-                            ratio = (float)days[dayOfWeek].Size.Width /
-                                (float)minAppointmentStyleHeight;
-                            ratio = Math.Min(ratio, 1f);
-
-                            int inkBtnSize = (int)Math.Round(Utils.Lerp(ratio,MIN_PEN_WIDTH,MAX_PEN_WIDTH));
-
-                            if(DrawInkAppointment(d)) {
-
-                                InkAppointment ia = d.InkAppointment;
-
-                                ia.Draw(g, x + 1, y + tempDateHt, days[dayOfWeek].Size.Width - 1, ht - tempDateHt,
-                                    minTextViewHeight, inkBtnSize, inkPenSize, interlivingInk, isAnimating);
-
-                            }
+                        int allDayNum = 0;
+                        foreach(Appointment a in d) {
+                            if(a.AllDayEvent) allDayNum++;
                         }
+                        FixedPoint ratioHeight = (FixedPoint)(((float)allDayNum / 2) 
+                            / ((float)(endHour - startHour + ((float)allDayNum / 2))));
+
+                        int inkAreaStart = (int)Utils.Lerp(ratioHeight,
+                            (FixedPoint)(y + tempDateHt),
+                            (FixedPoint)(y + ht - 1));
+
+                        tempDateHt += (inkAreaStart - (y + tempDateHt));
                     }
+                }
+
+                int inkHeight = Math.Min(Math.Max(ht, minTextViewHeight),
+                    minAppointmentStyleHeight);
+
+ 
+                float ratio = (float)inkHeight /
+                    (float)minAppointmentStyleHeight;
+                ratio = Math.Min(ratio, 1f);
+                int inkPenSize = (int)Math.Round(Utils.Lerp(ratio,MIN_PEN_WIDTH, MAX_PEN_WIDTH));
+
+                ratio = (float)days[dayOfWeek].Size.Width /
+                    (float)minAppointmentStyleHeight;
+                ratio = Math.Min(ratio, 1f);
+
+                int inkBtnSize = (int)Math.Round(Utils.Lerp(ratio,MIN_PEN_WIDTH,MAX_PEN_WIDTH));
+
+                if(DrawInkAppointment(d)) {
+
+                    InkAppointment ia = d.InkAppointment;
+
+                    ia.Draw(g, x + 1, y + tempDateHt, days[dayOfWeek].Size.Width - 1, ht - tempDateHt,
+                        minTextViewHeight, inkBtnSize, inkPenSize, interlivingInk, isAnimating);
+
                 }
             }
             
@@ -479,7 +471,7 @@ namespace DateLensApp {
                 y += weeks[LocalWeekToGlobal(i)].Height;
             }
 
-            x = days[0].Location.X + 0;
+            x = days[0].Location.X;
             for(int i = 0; i < numDays; i++) {
                 g.DrawLine(blackPen, x, dayExpanderHeight + dayGroupExpanderHeight + horzExpanderPadding, x,
                     this.ClientSize.Height);
@@ -624,8 +616,8 @@ namespace DateLensApp {
             inexactMatchBrush = new SolidBrush(Color.FromArgb(230, 185, 135));
             controlBrush = new SolidBrush(SystemColors.Control);
             wideTextBrush = new SolidBrush(Color.FromArgb(135, 135, 135));
-            matchPen1 = new Pen(Color.Yellow);
-            matchPen2 = new Pen(Color.FromArgb(255, 150, 100));
+            exactMatchPen = new Pen(Color.Yellow);
+            inexactMatchPen = new Pen(Color.FromArgb(255, 150, 100));
             matchBrush1 = new SolidBrush(Color.Yellow);
             focusBrush = new SolidBrush(Color.FromArgb(170, 170, 255));
 
@@ -659,6 +651,5 @@ namespace DateLensApp {
         public const int MAX_PEN_WIDTH = 53;
 
     }
-    #endregion
 
 }

@@ -152,9 +152,9 @@ namespace DateLensApp
 
 		protected virtual void HandleUnknownRecordDeleted()
 		{
-			int months = lastLoadedWeek - firstLoadedWeek + 1;
+			int loadedWeeks = lastLoadedWeek - firstLoadedWeek + 1;
 
-			for (int i = 0; i < months; i++)
+			for (int i = 0; i < loadedWeeks; i++)
 			{
 				for (int j = 0; j < NumDays; j++)
 				{
@@ -503,7 +503,7 @@ namespace DateLensApp
 
 			System.DateTime thisDate;
 
-			int dateNum = - offset, inner = -1, temp, innerCount;
+			int dateNum = - offset, lastMonth = -1, dayOffset, month;
 			numMonths = 0;
 
 			todayDate = null;
@@ -512,12 +512,12 @@ namespace DateLensApp
 			{
 				thisDate = firstDate.AddDays (dateNum);
 
-				innerCount = calendar.GetMonth (thisDate);
+				month = calendar.GetMonth (thisDate);
 
-				if (innerCount != inner)
+				if (month != lastMonth)
 					numMonths++;
 
-				inner = innerCount;
+				lastMonth = month;
 
 				for (int j = 0; j < numDays; j++)
 				{
@@ -542,17 +542,17 @@ namespace DateLensApp
 			numWeeksInFirstMonth = 0;
 			numWeeksInLastMonth = 0;
 
-			inner = -1;
-			temp = 0;
+			lastMonth = -1;
+			dayOffset = 0;
 			int monthNum = -1;
 
 			for (int i = 0; i < numWeeks; i++)
 			{
-				thisDate = firstDate.AddDays (temp - offset);
+				thisDate = firstDate.AddDays (dayOffset - offset);
 
-				innerCount = calendar.GetMonth (thisDate);
+				month = calendar.GetMonth (thisDate);
 
-				if (innerCount != inner)
+				if (month != lastMonth)
 					monthNum++;
 
 				if (monthNum == 0)
@@ -561,9 +561,9 @@ namespace DateLensApp
 				if (monthNum == (numMonths - 1))
 					numWeeksInLastMonth++;
 
-				inner = innerCount;
+				lastMonth = month;
 
-				temp += 7;
+				dayOffset += 7;
 			}
 			firstMonthOfViewInGlobal = LocalMonthToGlobal(0);
 			lastMonthOfViewInGlobal = firstMonthOfViewInGlobal + numMonths -1;

@@ -46,8 +46,8 @@ namespace DateLensApp
         public static Brush inexactMatchBrush;
         public static Brush controlBrush;
         public static Brush wideTextBrush;
-        public static Pen matchPen1;
-        public static Pen matchPen2;
+        public static Pen exactMatchPen;
+        public static Pen inexactMatchPen;
         public static Brush matchBrush1;
         private static Brush focusBrush;
         public static int startHour;
@@ -702,9 +702,9 @@ namespace DateLensApp
             get
             {
                 System.DateTime firstDateOfView = this.FirstDateTime.Date;
-                System.DateTime firstDateOfYear = todayDateValue;
+                System.DateTime today = todayDateValue;
                 int numMonths = (int)Microsoft.VisualBasic.DateAndTime.DateDiff("m",
-                                                        firstDateOfYear,
+                                                        today,
                                                         firstDateOfView,
                                                         Microsoft.VisualBasic.FirstDayOfWeek.Sunday,
                                                         Microsoft.VisualBasic.FirstWeekOfYear.FirstFullWeek);

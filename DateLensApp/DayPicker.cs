@@ -72,8 +72,6 @@ namespace DateLensApp
 		{
 			get {return dayBorderStyle;}
 			set {
-				if(value == BorderStyle.FixedSingle)
-					value = BorderStyle.FixedSingle;
 				dayBorderStyle = value;
 				this.Invalidate();
 			}
