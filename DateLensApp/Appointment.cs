@@ -330,7 +330,7 @@ namespace DateLensApp
 		//
 		public FixedPoint AdjustedStartHour(DateTime date)
 		{
-			FixedPoint f = (float)(start.Hour + (start.Minute / 60.0f));
+			FixedPoint f = start.Hour + (start.Minute / 60.0f);
 			if ((allDayEvent == false) && (start.Date != end.Date))
 			{
 				if (date.Day != start.Day || date.Month != start.Month || date.Year != start.Year)
@@ -362,7 +362,7 @@ namespace DateLensApp
 			{
 				adjustedEnd = RoundEndToHalfHour(start, end);
 			}
-			FixedPoint f = (float)(adjustedEnd.Hour + (adjustedEnd.Minute / 60.0f));
+			FixedPoint f = adjustedEnd.Hour + (adjustedEnd.Minute / 60.0f);
 			if (f == 0.0)
 				f = 24.0f;
 			if ((allDayEvent == false) && (start.Date != adjustedEnd.Date))
@@ -382,7 +382,7 @@ namespace DateLensApp
 			{
 				adjustedEnd = RoundEndToHalfHour(start, end);
 			}
-			float f = adjustedEnd.Hour + ((float)adjustedEnd.Minute / 60.0f);
+			float f = adjustedEnd.Hour + (adjustedEnd.Minute / 60.0f);
 			if (f == 0.0)
 			{
 				if (date.Date != Start.Date)
@@ -646,7 +646,7 @@ namespace DateLensApp
 					if (String.Compare(subject, i, word, 0, word.Length, true) == 0)
 					{
 						matchStart.Add(i);
-						matchLength.Add((otherMatchWords[j] as string).Length);
+						matchLength.Add(word.Length);
 
 						++matches;
 						Match = true;
@@ -688,13 +688,13 @@ namespace DateLensApp
 			// Draw appointment if visible in calendar area;  (end > startHour) && (start < endHour)
 			if (allDayEvent || (newEndHour > DateLensControl.startHour && newStartHour < DateLensControl.endHour))
 			{
-				float lerpStart = (float)(newStartHour - DateLensControl.startHour) / (DateLensControl.endHour - DateLensControl.startHour);
+				float lerpStart = (newStartHour - DateLensControl.startHour) / (DateLensControl.endHour - DateLensControl.startHour);
 				if (lerpStart < 0)
 				{
 					lerpStart = 0;
 				}
 				int yStart = (int)Utils.Lerp(lerpStart, (float)y, (float)(y + height));
-				float lerpEnd = (float)(newEndHour - DateLensControl.startHour) / (DateLensControl.endHour - DateLensControl.startHour);
+				float lerpEnd = (newEndHour - DateLensControl.startHour) / (DateLensControl.endHour - DateLensControl.startHour);
 				if (lerpEnd > 1)
 				{
 					lerpEnd = 1;
@@ -759,30 +759,30 @@ namespace DateLensApp
 				// Draw appointment if visible in calendar area;  (end > startHour) && (start < endHour)
 				if (newEndHourRounded > DateLensControl.startHour && newStartHourRounded < DateLensControl.endHour)
 				{
-					float lerpStart = (float)(newStartHourRounded - DateLensControl.startHour) / (DateLensControl.endHour - DateLensControl.startHour);
+					float lerpStart = (newStartHourRounded - DateLensControl.startHour) / (DateLensControl.endHour - DateLensControl.startHour);
 					if (lerpStart < 0)
 					{
 						lerpStart = 0;
 					}
 					int yStart = (int)Utils.Lerp(lerpStart, (float)y, (float)(y + height));
-					float lerpEnd = (float)(newEndHourRounded - DateLensControl.startHour) / (DateLensControl.endHour - DateLensControl.startHour);
+					float lerpEnd = (newEndHourRounded - DateLensControl.startHour) / (DateLensControl.endHour - DateLensControl.startHour);
 					if (lerpEnd > 1)
 					{
 						lerpEnd = 1;
 					}
 					int yEnd = (int)Utils.Lerp(lerpEnd, (float)y, (float)(y + height));
 
-					float lerp = ((float)(newEndHourRounded - MIN_HOUR_HEIGHT) - DateLensControl.startHour) / (DateLensControl.endHour - DateLensControl.startHour);
+					float lerp = (newEndHourRounded - MIN_HOUR_HEIGHT - DateLensControl.startHour) / (DateLensControl.endHour - DateLensControl.startHour);
 					int minHotSpotYStart = (int)Utils.Lerp(lerp, (float)y, (float)(y + height));
-					lerp = ((float)(newStartHourRounded + MIN_HOUR_HEIGHT) - DateLensControl.startHour) / (DateLensControl.endHour - DateLensControl.startHour);
+					lerp = (newStartHourRounded + MIN_HOUR_HEIGHT - DateLensControl.startHour) / (DateLensControl.endHour - DateLensControl.startHour);
 					int minHotSpotYEnd = (int)Utils.Lerp(lerp, (float)y, (float)(y + height));
 
-					lerp = (float) ( (newStartHour - newStartHourRounded) / MIN_HOUR_HEIGHT);
+					lerp = (newStartHour - newStartHourRounded) / MIN_HOUR_HEIGHT;
 					int insetHotSpotYStart = (int) Math.Round( Utils.Lerp( lerp, (float) yStart, (float) minHotSpotYEnd) );
 					++insetHotSpotYStart;
 					if ( insetHotSpotYStart < yStart )
 						insetHotSpotYStart = yStart;
-					lerp = (float) ( (newEndHour - (newEndHourRounded - MIN_HOUR_HEIGHT)) / MIN_HOUR_HEIGHT);
+					lerp = (newEndHour - (newEndHourRounded - MIN_HOUR_HEIGHT)) / MIN_HOUR_HEIGHT;
 					int insetHotSpotYEnd = (int) Math.Round( Utils.Lerp( lerp, (float) minHotSpotYStart, (float) yEnd ) );
 					if (insetHotSpotYEnd > yEnd)
 						insetHotSpotYEnd = yEnd;
@@ -1083,15 +1083,15 @@ namespace DateLensApp
 
 			rect.X = x;
 			rect.Y = y;
-			int tempSize = (int)(subject == "" ? 0.0 : wrappedSize.Width);
-			rect.Width = (int)Math.Min(size.Width, tempSize);
+			int wrappedWidth = (int)(subject == "" ? 0.0 : wrappedSize.Width);
+			rect.Width = (int)Math.Min(size.Width, wrappedWidth);
 			if (match)
 			{
 				rect.Width += DateLensControl.markWidth + 2;
 			}
 			if (width != 0)
 			{
-				rect.Width = (int)Math.Min(rect.Width, width);
+				rect.Width = Math.Min(rect.Width, width);
 			}
 			else if (allDayEvent)
 			{
@@ -1272,15 +1272,15 @@ namespace DateLensApp
 			}
 			detailAppt.Appointment = null;
 
-			int xWithNoMaximizeArea =
+			int dateHt =
 				Math.Max(dateLensControl.DateHeight,
 				PlatformConstants.DEFAULT_MAXIMIZE_SIZE + 2 * PlatformConstants.DEFAULT_MAXIMIZE_PADDING + 1);
 
 			Rectangle destRect = new Rectangle(
 				dateLensControl.GetX(dateLensControl.ActiveDayNum) + 1,
-				dateLensControl.GetY(dateLensControl.ActiveWeekNum - dateLensControl.FirstWeek) + xWithNoMaximizeArea,
+				dateLensControl.GetY(dateLensControl.ActiveWeekNum - dateLensControl.FirstWeek) + dateHt,
 				dateLensControl.GetWidth(dateLensControl.ActiveDayNum),
-				dateLensControl.GetHeight(dateLensControl.ActiveWeekNum - dateLensControl.FirstWeek) - xWithNoMaximizeArea + 1);
+				dateLensControl.GetHeight(dateLensControl.ActiveWeekNum - dateLensControl.FirstWeek) - dateHt + 1);
 			detailAppt.DestRect = destRect;
 		}
 	}

@@ -303,14 +303,13 @@ namespace DateLensApp
 			bool res = false;
 			foreach (Appointment appt in appts)
 			{
-				Appointment inkAppt = appt;
 				if (requireAllWords)
 				{
 					int i = 0;
 					for (; i < textItems.Length; i++)
 					{
 						string text = textItems[i];
-						if (!inkAppt.Contains(text))
+						if (!appt.Contains(text))
 						{
 							break;
 						}
@@ -325,7 +324,7 @@ namespace DateLensApp
 				{
 					foreach (string text in textItems)
 					{
-						if (inkAppt.Contains(text))
+						if (appt.Contains(text))
 						{
 							res = true;
 							break;

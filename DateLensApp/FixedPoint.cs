@@ -13,7 +13,7 @@ namespace DateLensApp
         public FixedPoint(float f)
         {
             int i = (int)Math.Floor(f);
-            num = (i << PlatformConstants.SHIFT_BITS) + (int)((f - i) * (int)PlatformConstants.ONE_VALUE);
+            num = (i << PlatformConstants.SHIFT_BITS) + (int)((f - i) * PlatformConstants.ONE_VALUE);
         }
 
         public float Value
@@ -36,7 +36,7 @@ namespace DateLensApp
         {
             get
             {
-                return ((num & (int)(PlatformConstants.ONE_VALUE - 1)) /
+                return ((num & (PlatformConstants.ONE_VALUE - 1)) /
                     (float)PlatformConstants.ONE_VALUE);
             }
         }

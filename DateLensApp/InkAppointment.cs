@@ -75,7 +75,7 @@ namespace DateLensApp
 			}
 			Rectangle targetRect = new Rectangle(x, y, width, Math.Max(height, minTextViewHeight));
 			Rectangle box = ink.GetBoundingBox();
-			bool clipX = true;
+			bool scaledToWidth = true;
 			if (interliving)
 			{
 				renderer.SetObjectTransform(new Matrix());
@@ -84,14 +84,14 @@ namespace DateLensApp
 				renderer.PixelToInkSpace(g, ref p);
 				renderer.PixelToInkSpace(g, ref bottom);
 				float scale = (float)(bottom.Y - p.Y) / box.Height;
-				clipX = ScaleInterlivingInk(g, p, scale, scale, targetRect);
+				scaledToWidth = ScaleInterlivingInk(g, p, scale, scale, targetRect);
 			}
 			else
 			{
 				ScaleInkToWidth(g, box, targetRect);
 			}
 			DrawingAttributes attributes = new DrawingAttributes();
-			attributes.Width = clipX ? btnSize : penSize;
+			attributes.Width = scaledToWidth ? btnSize : penSize;
 			attributes.FitToCurve = !animating;
 			attributes.AntiAliased = !animating;
 			ink.Strokes.ModifyDrawingAttributes(attributes);
@@ -103,45 +103,45 @@ namespace DateLensApp
 			clip.Dispose();
 		}
 
-        protected bool ScaleInterlivingInk(Graphics g, Point p, float scaleH, float scaleF, Rectangle targetRect)
+        protected bool ScaleInterlivingInk(Graphics g, Point p, float scaleX, float scaleY, Rectangle targetRect)
         {
-			bool clipX = false;
+			bool scaledToWidth = false;
 			Matrix m = new Matrix();
 			Rectangle r = ink.GetBoundingBox();
 			m.Translate(p.X, p.Y);
-			m.Scale(scaleH, scaleF);
+			m.Scale(scaleX, scaleY);
 			m.Translate(-r.X, -r.Y);
 			renderer.SetObjectTransform(m);
 			
-			Point ptx = new Point(r.X, r.Y);
-			Point pty = new Point(r.X + r.Width - 1, r.Y + r.Height - 1);
-			renderer.InkSpaceToPixel(g, ref ptx);
-			renderer.InkSpaceToPixel(g, ref pty);
-			int wid = pty.X - ptx.X + 1;
-			if (wid > targetRect.Width)
+			Point leftTop = new Point(r.X, r.Y);
+			Point rightBottom = new Point(r.X + r.Width - 1, r.Y + r.Height - 1);
+			renderer.InkSpaceToPixel(g, ref leftTop);
+			renderer.InkSpaceToPixel(g, ref rightBottom);
+			int inkWidth = rightBottom.X - leftTop.X + 1;
+			if (inkWidth > targetRect.Width)
 			{
-				clipX = true;
+				scaledToWidth = true;
 				Rectangle srcRect = ink.GetBoundingBox();
 				ScaleInkToWidth(g, srcRect, targetRect);
 			}
 			
-			return clipX;
+			return scaledToWidth;
         }
 
 		protected void ScaleInkToWidth(Graphics g, Rectangle sourceRect, Rectangle targetRect)
         {
 			Matrix m = new Matrix();
 			renderer.SetObjectTransform(m);
-			Point ptx = new Point(targetRect.Width, targetRect.Height);
-			renderer.PixelToInkSpace(g, ref ptx);
-			Point ptt = new Point(sourceRect.Width, sourceRect.Height);
-			float incrx = (float)ptx.X/ptt.X;
-			float incry = (float)ptt.Y/ptt.X;
-			float incr = (float)(ptt.X*incrx*incry)/ptt.Y;
-			Point pt = new Point(targetRect.X, targetRect.Y);
-			renderer.PixelToInkSpace(g, ref pt);
-			m.Translate(pt.X, pt.Y);
-			m.Scale(incrx, incr);
+			Point targetSize = new Point(targetRect.Width, targetRect.Height);
+			renderer.PixelToInkSpace(g, ref targetSize);
+			Point sourceSize = new Point(sourceRect.Width, sourceRect.Height);
+			float widthRatio = (float)targetSize.X/sourceSize.X;
+			float sourceAspect = (float)sourceSize.Y/sourceSize.X;
+			float heightRatio = sourceSize.X*widthRatio*sourceAspect/sourceSize.Y;
+			Point translate = new Point(targetRect.X, targetRect.Y);
+			renderer.PixelToInkSpace(g, ref translate);
+			m.Translate(translate.X, translate.Y);
+			m.Scale(widthRatio, heightRatio);
 			m.Translate(-sourceRect.X, -sourceRect.Y);
 			renderer.SetObjectTransform(m);
         }

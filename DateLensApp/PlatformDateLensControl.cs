@@ -445,9 +445,9 @@ namespace DateLensApp
 
 			//determine what the year views' first days are and update all the
 			//views 
-			DateTime lastDayOfYear = todayDateValue;
-			calendar.GetDayOfYear(lastDayOfYear);
-			DayOfWeek dayOfWeek = calendar.GetDayOfWeek(lastDayOfYear);
+			DateTime today = todayDateValue;
+			calendar.GetDayOfYear(today);
+			DayOfWeek dayOfWeek = calendar.GetDayOfWeek(today);
 			int dayOfWeekNum = ((int)dayOfWeek)-1;
 			if (dayOfWeekNum < 0)
 			{
@@ -465,7 +465,7 @@ namespace DateLensApp
 
 			for ( int a = 0; a < numWeeks; a++)
 			{
-				monthYearValue = lastDayOfYear.AddDays(offset-dayOfWeekNum);
+				monthYearValue = today.AddDays(offset-dayOfWeekNum);
 				int monthNum = calendar.GetMonth(monthYearValue);
 		
 				if (monthNum != lastMonthNum)
@@ -1001,7 +1001,7 @@ namespace DateLensApp
 				Rectangle rect = this.CalculateFocusRect(this.RelayoutDays(), this.RelayoutWeeks());
 				CalculateDateHeight(activeDate, rect);
 				inkCollector.Enabled = false;
-				int temp = dateHt;
+				int dateOffset = dateHt;
 				if (this.Mode != DateLensControl.InteractionMode.Ink)
 				{
 					int numAllDays = 0;
@@ -1014,10 +1014,10 @@ namespace DateLensApp
 					}
 					FixedPoint newMidY = (FixedPoint)(numAllDays/2.0f / (DateLensControl.endHour-DateLensControl.startHour+numAllDays/2.0f));
 					int allDayMidY = (int)(Utils.Lerp(newMidY, (FixedPoint)(rect.Y + dateHt), (FixedPoint)(rect.Y+rect.Height-1)));
-					temp += allDayMidY - (rect.Y+temp);
+					dateOffset += allDayMidY - (rect.Y+dateOffset);
 				}
-				rect.Y += temp;
-				rect.Height = Math.Max(1, rect.Height - temp);
+				rect.Y += dateOffset;
+				rect.Height = Math.Max(1, rect.Height - dateOffset);
 				rect.Width = Math.Max(1, rect.Width);
 				inkCollector.SetWindowInputRectangle(rect);
 				if (this.InkCollectorVisible)
@@ -1149,9 +1149,9 @@ namespace DateLensApp
 						Outlook.Attachment att = attachments[attachmentNum];
 						if (att.DisplayName == @"temp.isf")
 						{
-							string temp = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName);
-							att.SaveAsFile(temp + @"\temp.isf");
-							FileStream file = new FileStream(temp + @"\temp.isf", FileMode.Open, FileAccess.Read);
+							string savePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName);
+							att.SaveAsFile(savePath + @"\savePath.isf");
+							FileStream file = new FileStream(savePath + @"\savePath.isf", FileMode.Open, FileAccess.Read);
 							tmpInk = new Microsoft.Ink.Ink();
 							byte[] inkData = new byte[(int)file.Length];
 							file.Read(inkData, 0, (int)file.Length);
@@ -1259,7 +1259,7 @@ namespace DateLensApp
 					Point translate = new Point(newRect.X, newRect.Y);
 					if (this.focusDateMaximized)
 					{
-                        float lowRatio = (float)(9 - this.scrollBar.Low)/(float)(this.scrollBar.High - this.scrollBar.Low);
+                        float lowRatio = (float)(PlatformConstants.DEFAULT_START_HOUR - this.scrollBar.Low)/(float)(this.scrollBar.High - this.scrollBar.Low);
 						translate.Y = (int)Utils.Lerp(lowRatio, (float)translate.Y, (float)(translate.Y + newRect.Height));
 					}
 					this.inkCollector.Renderer.PixelToInkSpace(this.Handle, ref translate);
@@ -1316,7 +1316,7 @@ namespace DateLensApp
 			Point translate = new Point(targetRect.X, targetRect.Y);
 			if (this.focusDateMaximized)
 			{
-                float lowRatio = (float)(9 - this.scrollBar.Low)/(float)(this.scrollBar.High - this.scrollBar.Low);
+                float lowRatio = (float)(PlatformConstants.DEFAULT_START_HOUR - this.scrollBar.Low)/(float)(this.scrollBar.High - this.scrollBar.Low);
 				translate.Y = (int)Utils.Lerp(lowRatio, (float)translate.Y, (float)(translate.Y + targetRect.Height));
 			}
 			this.inkCollector.Renderer.PixelToInkSpace(this.Handle, ref translate);
@@ -1341,7 +1341,7 @@ namespace DateLensApp
 			Point translate = new Point(targetRect.X, targetRect.Y);
 			if (this.focusDateMaximized)
 			{
-                float lowRatio = (float)(9 - this.scrollBar.Low)/(float)(this.scrollBar.High - this.scrollBar.Low);
+                float lowRatio = (float)(PlatformConstants.DEFAULT_START_HOUR - this.scrollBar.Low)/(float)(this.scrollBar.High - this.scrollBar.Low);
 				translate.Y = (int)Utils.Lerp(lowRatio, (float)translate.Y, (float)(translate.Y + targetRect.Height));
 			}
 			this.inkCollector.Renderer.PixelToInkSpace(this.Handle, ref translate);
@@ -1370,10 +1370,10 @@ namespace DateLensApp
 			//far enough to no longer be obscured if possible
 			if (this.tipDate != null)
 			{
-				int tipX = this.days[this.tipDate.DayNum].X;
-				int tipY = this.weeks[this.LocalWeekToGlobal(this.tipDate.WeekNum)].Y;
-				int tipWidth = this.days[this.tipDate.DayNum].Width;
-				int tipHeight = this.weeks[this.LocalWeekToGlobal(this.tipDate.WeekNum)].Height;
+				int dayX = this.days[this.tipDate.DayNum].X;
+				int dayY = this.weeks[this.LocalWeekToGlobal(this.tipDate.WeekNum)].Y;
+				int dayWidth = this.days[this.tipDate.DayNum].Width;
+				int dayHeight = this.weeks[this.LocalWeekToGlobal(this.tipDate.WeekNum)].Height;
 				
 				if (tipLayoutRect.Right >= this.LayoutRectangle.Right-1)
 				{
@@ -1388,18 +1388,18 @@ namespace DateLensApp
 					tipLayoutRect.Y = tipLayoutRect.Y - (tipLayoutRect.Bottom-this.LayoutRectangle.Bottom);
 				}
 
-				if (tipLayoutRect.Left<(tipX + tipWidth) && tipLayoutRect.Top<(tipY+tipHeight))
+				if (tipLayoutRect.Left<(dayX + dayWidth) && tipLayoutRect.Top<(dayY+dayHeight))
 				{
-					if ((tipLayoutRect.Right + (tipX + tipWidth - tipLayoutRect.Left)) <= this.LayoutRectangle.Right)
+					if ((tipLayoutRect.Right + (dayX + dayWidth - tipLayoutRect.Left)) <= this.LayoutRectangle.Right)
 					{
-						tipLayoutRect.X += (tipX + tipWidth - tipLayoutRect.Left);
+						tipLayoutRect.X += (dayX + dayWidth - tipLayoutRect.Left);
 					}
 				}
-				if (tipLayoutRect.Left<(tipX + tipWidth) && tipLayoutRect.Top<(tipY+tipHeight))
+				if (tipLayoutRect.Left<(dayX + dayWidth) && tipLayoutRect.Top<(dayY+dayHeight))
 				{
-					if ((tipLayoutRect.Bottom + (tipY + tipHeight - tipLayoutRect.Top)) <= this.LayoutRectangle.Bottom)
+					if ((tipLayoutRect.Bottom + (dayY + dayHeight - tipLayoutRect.Top)) <= this.LayoutRectangle.Bottom)
 					{
-						tipLayoutRect.Y += (tipY + tipHeight - tipLayoutRect.Top);
+						tipLayoutRect.Y += (dayY + dayHeight - tipLayoutRect.Top);
 					}
 				}
 			}
@@ -1564,8 +1564,7 @@ namespace DateLensApp
 
 		protected override void DrawDay(Graphics g, Date date, int x, int dayOfWeek, int h, int weekNum, int arrowWidth, bool apptsBeforeNine, bool apptsAfterFive, bool drawAppts)
 		{
-			int wkY = this.weeks[this.LocalWeekToGlobal(weekNum)].Y;
-			int weekTopY = wkY;
+			int weekTopY = this.weeks[this.LocalWeekToGlobal(weekNum)].Y;
 
 			g.SetClip(new System.Drawing.Rectangle(x+1,weekTopY+1,days[dayOfWeek].Size.Width - 1,h));
 	
@@ -1677,7 +1676,7 @@ namespace DateLensApp
 				// the vertical lines to delimit the intervals. In addition it
 				// draws the hour and am/pm text.
 				// ---------------------------------------------------------
-				FixedPoint currHour = (int)DateLensControl.startHour;
+				FixedPoint currHour = DateLensControl.startHour;
 
 				for (int a = 0; a < offsets.Length; a++)
 				{
@@ -1778,27 +1777,27 @@ namespace DateLensApp
 
 		private int[] CalculateHourOffsets(int yStart, int height)
 		{
-			int numOffsets = (int)(DateLensControl.endHour - DateLensControl.startHour)*2+1;
+			int numOffsets = (DateLensControl.endHour - DateLensControl.startHour)*2+1;
 			int[] returnArray = new int[numOffsets];
 
 			int index = 0;
 			minHalfHt = -1;
 			minHourHt = -1;
             
-			FixedPoint currHour = (int)DateLensControl.startHour;
+			FixedPoint currHour = DateLensControl.startHour;
 			for ( ; currHour <= DateLensControl.endHour; currHour+=0.5f) 
 			{
-				FixedPoint tmpMidPoint = (FixedPoint)(currHour-DateLensControl.startHour) / (DateLensControl.endHour -DateLensControl.startHour);
+				FixedPoint tmpMidPoint = (currHour-DateLensControl.startHour) / (DateLensControl.endHour -DateLensControl.startHour);
 				int hourOffset = (int)(Utils.Lerp(tmpMidPoint, (FixedPoint)yStart, (FixedPoint)(yStart + height-1)));
 
 				returnArray[index] = hourOffset;
                 
 				if (((int)currHour == currHour) && (currHour != DateLensControl.endHour)) 
 				{
-					tmpMidPoint = (FixedPoint)(currHour+0.5f-DateLensControl.startHour) / (DateLensControl.endHour-DateLensControl.startHour);
+					tmpMidPoint = (currHour+0.5f-DateLensControl.startHour) / (DateLensControl.endHour-DateLensControl.startHour);
 					int halfHeaderMarker = (int)(Utils.Lerp(tmpMidPoint, (FixedPoint)yStart, (FixedPoint)(yStart+height)));
                 
-					FixedPoint tmpMidPoint2 = (FixedPoint)(currHour + 1 - DateLensControl.startHour) / (DateLensControl.endHour - DateLensControl.startHour);
+					FixedPoint tmpMidPoint2 = (currHour + 1 - DateLensControl.startHour) / (DateLensControl.endHour - DateLensControl.startHour);
 					int currentMarker = (int)(Utils.Lerp(tmpMidPoint2, (FixedPoint)yStart, (FixedPoint)(yStart+height)));
 
 					int semiHour = halfHeaderMarker - hourOffset;
