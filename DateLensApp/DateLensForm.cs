@@ -329,7 +329,7 @@ namespace DateLensApp
 				{
 					dateLensControl.FocusDate = false;
 					dateLensControl.FocusDateMaximized = false;
-					dateLensControl.Select((string[])searchStrings[index],false,DateLensControl.ExpandType.Always);
+					dateLensControl.Select(searchStrings[index],false,DateLensControl.ExpandType.Always);
 				}
 				dateLensControl.Focus();
 				OnInteraction(this, new InteractionEventArgs(InteractionEventArgs.InteractionType.PrebuiltSearch, searchStrings[index][0]));

@@ -1090,7 +1090,7 @@ namespace DateLensApp
 			this.tabAppointment.Controls.Add(dtpEnds);
 			dtpEnds.Format = DateTimePickerFormat.Custom;
 			dtpEnds.CustomFormat = "M/d/yyyy";
-			dtpEnds.Value = dtpStarts.Value;;
+			dtpEnds.Value = dtpStarts.Value;
 
 			txtEnds = new TextBox();
 			this.txtEnds.LostFocus += new EventHandler(this.txtEnds_LostFocus);
@@ -1108,7 +1108,7 @@ namespace DateLensApp
 			chkAllDay.Text = "All Day Appt";
 			chkAllDay.Size = new Size(TABAPPT_FIELD_WIDTH, TABPAGE_FIELD_HEIGHT );
 			chkAllDay.Location = new Point(TABAPPT_LABEL_WIDTH, cmbEnds.Bottom + TABPAGE_CMPNT_YOFFSET);
-			chkAllDay.CheckedChanged += new EventHandler (this.chkAllDay_CheckStateChanged);
+			chkAllDay.CheckedChanged += new EventHandler (this.chkAllDay_CheckedChanged);
 			this.tabAppointment.Controls.Add(chkAllDay);
 
 			FillInTabAppointmentFields();
@@ -1161,7 +1161,7 @@ namespace DateLensApp
 			this.txtEnds.Text = cmbEnds.Items[cmbEnds.SelectedIndex].ToString();
 		}
 
-		private void chkAllDay_CheckStateChanged (Object sender, System.EventArgs e)
+		private void chkAllDay_CheckedChanged (Object sender, System.EventArgs e)
 		{
 			if(this.chkAllDay.Checked)
 			{
@@ -1244,12 +1244,12 @@ namespace DateLensApp
 
 		private void FillInTabOccurrencesFields()
 		{
-			DateTime creationDate = dateLensControl.ActiveDate.DateTime;
+			DateTime activeDate = dateLensControl.ActiveDate.DateTime;
 			// Set up values for occurs combobox
 			cmbOccurs.Items.Add("Once");
-			cmbOccurs.Items.Add("Every " + creationDate.DayOfWeek);
-			cmbOccurs.Items.Add("Day " + creationDate.Day + " of every month");
-			cmbOccurs.Items.Add("Every " + monthNames[creationDate.Month - 1] + " " + creationDate.Day);
+			cmbOccurs.Items.Add("Every " + activeDate.DayOfWeek);
+			cmbOccurs.Items.Add("Day " + activeDate.Day + " of every month");
+			cmbOccurs.Items.Add("Every " + monthNames[activeDate.Month - 1] + " " + activeDate.Day);
 			cmbOccurs.Items.Add("<Customize...>");
 		}
 
@@ -1381,7 +1381,7 @@ namespace DateLensApp
 			cmbStatus.Items.Add("Tentative");
 			cmbStatus.Items.Add("Busy");
 			cmbStatus.Items.Add("Out of Office");
-			cmbStatus.SelectedIndex = 2;
+			cmbStatus.SelectedIndex = (int)Appointment.TimeAs.Busy;
 
 			cmbRemTime.Items.Add(1);
 			cmbRemTime.Items.Add(5);
@@ -1532,7 +1532,7 @@ namespace DateLensApp
 
 			DateTime stt = DateTime.Parse(txtStarts.Text, null, DateTimeStyles.AllowWhiteSpaces | DateTimeStyles.NoCurrentDateDefault);
 			DateTime ett = DateTime.Parse(txtEnds.Text, null, DateTimeStyles.AllowWhiteSpaces | DateTimeStyles.NoCurrentDateDefault);
-			int numDays = (int)(dtpEnd - dtpStart).TotalDays + 1; // replaced DateDiff
+			int numDays = (int)(dtpEnd - dtpStart).TotalDays + 1;
 
 			if(dtpEnd < dtpStart)
 			{
@@ -1576,7 +1576,7 @@ namespace DateLensApp
 
 				DateTime startDate = new DateTime(dtpStart.Year, dtpStart.Month, dtpStart.Day, stt.Hour, stt.Minute, 0, 0);
 				DateTime endDate = new DateTime(dtpEnd.Year, dtpEnd.Month, dtpEnd.Day, ett.Hour, ett.Minute, 0, 0);
-				int date = creationDate.Day;
+				int day = creationDate.Day;
 				ItemKey oid = (this.appt == null) ? null : this.appt.Oid;
 				
 				Appointment newAppt = new Appointment( this.txtSimpleSubject.Text, simpleTextBox.Text, this.txtDetailLocation.Text, 
@@ -1601,11 +1601,11 @@ namespace DateLensApp
 						break;
 					case Occurs.OnDayOfMonth:
 
-						rp = new MonthlyRecurrence(oldStartDate, 1, date, startTime, endTime);
+						rp = new MonthlyRecurrence(oldStartDate, 1, day, startTime, endTime);
 						break;
 					case Occurs.OnDate:	
 						int month = creationDate.Month;
-						rp = new YearlyRecurrence(oldStartDate, month, date, startTime, endTime);
+						rp = new YearlyRecurrence(oldStartDate, month, day, startTime, endTime);
 						break;
 					case Occurs.Custom:	
 						if (customRecurrence != null)

@@ -319,7 +319,7 @@ namespace DateLensApp
         {
             int x1, y1, x2, y2;
             MLine[] mlines = designs[designIndex].MLines;
-            int newPenWidth;
+            int halfPenWidth;
             int j, k;
             foreach (MLine mline in mlines)
             {
@@ -340,10 +340,10 @@ namespace DateLensApp
                 else
                     y2 = fcc.GetY(mline.Week2);
                 g.DrawLine(mline.Pen, x1, y1, x2, y2);
-                newPenWidth = mline.PenWidth / 2;
+                halfPenWidth = mline.PenWidth / 2;
                 if (y1 == y2)
                 {
-                    for (j = 0; j < newPenWidth; j++)
+                    for (j = 0; j < halfPenWidth; j++)
                     {
                         g.DrawLine(mline.Pen, x1, y1 - j, x2, y2 - j);
                         g.DrawLine(mline.Pen, x1, y1 + j, x2, y2 + j);
@@ -351,7 +351,7 @@ namespace DateLensApp
                 }
                 else
                 {
-                    for (k = 0; k < newPenWidth; k++)
+                    for (k = 0; k < halfPenWidth; k++)
                     {
                         g.DrawLine(mline.Pen, x1 - k, y1, x2 - k, y2);
                         g.DrawLine(mline.Pen, x1 + k, y1, x2 + k, y2);

@@ -1,7 +1,7 @@
 namespace DateLensApp
 {
 	/// <summary>
-	/// Summary description for PlatformDateLensConstants.
+	/// Summary description for PlatformAppConstants.
 	/// </summary>
 	public class PlatformAppConstants
 	{

@@ -182,17 +182,17 @@ namespace DateLensApp
 			if(f != null)
 			{
 				//read from the file
-				StreamReader m_streamReader = null;
-				m_streamReader = new StreamReader(f);
-				if(m_streamReader != null)
+				StreamReader streamReader = null;
+				streamReader = new StreamReader(f);
+				if(streamReader != null)
 				{
 					String line;
 					String winState;
 					int startX = this.Location.X;
 					int startY = this.Location.Y;
-					while ((line = m_streamReader.ReadLine()) != null)
+					while ((line = streamReader.ReadLine()) != null)
 					{
-						winState = m_streamReader.ReadLine();
+						winState = streamReader.ReadLine();
 
 						if (line == "WIDTH")
 							this.Width = int.Parse(winState);
@@ -217,7 +217,7 @@ namespace DateLensApp
 
 					}
 					this.Location = new Point(startX, startY);
-					m_streamReader.Close();
+					streamReader.Close();
 				}
 				f.Close();
 			}
@@ -239,22 +239,22 @@ namespace DateLensApp
 
 			if(f != null)
 			{
-				StreamWriter m_streamWriter = null;
-				m_streamWriter = new StreamWriter(f);
-				if(m_streamWriter != null)
+				StreamWriter streamWriter = null;
+				streamWriter = new StreamWriter(f);
+				if(streamWriter != null)
 				{
 
-					m_streamWriter.WriteLine("WIDTH");
-					m_streamWriter.WriteLine(this.lastWidth.ToString());
-					m_streamWriter.WriteLine("HEIGHT");
-					m_streamWriter.WriteLine(this.lastHeight.ToString());
-					m_streamWriter.WriteLine("X");
-					m_streamWriter.WriteLine(this.lastLocation.X.ToString());
-					m_streamWriter.WriteLine("Y");
-					m_streamWriter.WriteLine(this.lastLocation.Y.ToString());
-					m_streamWriter.WriteLine("STATE");
-					m_streamWriter.WriteLine(Enum.GetName(typeof(FormWindowState), this.WindowState));
-					m_streamWriter.Close();
+					streamWriter.WriteLine("WIDTH");
+					streamWriter.WriteLine(this.lastWidth.ToString());
+					streamWriter.WriteLine("HEIGHT");
+					streamWriter.WriteLine(this.lastHeight.ToString());
+					streamWriter.WriteLine("X");
+					streamWriter.WriteLine(this.lastLocation.X.ToString());
+					streamWriter.WriteLine("Y");
+					streamWriter.WriteLine(this.lastLocation.Y.ToString());
+					streamWriter.WriteLine("STATE");
+					streamWriter.WriteLine(Enum.GetName(typeof(FormWindowState), this.WindowState));
+					streamWriter.Close();
 				}
 				f.Close();
 			}

@@ -35,8 +35,7 @@ namespace DateLensApp
 	/// </summary>
 	protected override void FireScroll()
 	{
-      ScrollEventType scrollType = ScrollEventType.ThumbTrack;
-      OnScroll (new ScrollEventArgs (scrollType, 0));
+      OnScroll (new ScrollEventArgs (ScrollEventType.ThumbTrack, 0));
       this.Refresh();
 	}
      

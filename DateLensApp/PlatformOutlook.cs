@@ -189,7 +189,7 @@ namespace DateLensApp
                     for (int i = 1; i <= folders.Count; i++)
                     {
                         subFolder = (MAPIFolder)folders[i];
-                        string name = (string)subFolder.Name;
+                        string name = subFolder.Name;
                         if (name == calFolder)
                         {
                             break;
@@ -248,19 +248,19 @@ namespace DateLensApp
             return folder;
         }
 
-        public MAPIFolder GetFolderFromPath(string[] strFolders, int count, Folders folders)
+        public MAPIFolder GetFolderFromPath(string[] strFolders, int index, Folders folders)
         {
             try
             {
-                MAPIFolder folder = folders[strFolders[count]];
+                MAPIFolder folder = folders[strFolders[index]];
                 Folders subFolders = null;
                 MAPIFolder f = null;
-                if (folder != null && count < strFolders.Length - 1)
+                if (folder != null && index < strFolders.Length - 1)
                 {
                     subFolders = folder.Folders;
-                    f = GetFolderFromPath(strFolders, count+1, subFolders);
+                    f = GetFolderFromPath(strFolders, index+1, subFolders);
                 }
-                if (folder == null || count == strFolders.Length - 1)
+                if (folder == null || index == strFolders.Length - 1)
                 {
                     return folder;
                 }
@@ -388,8 +388,7 @@ namespace DateLensApp
         
         public string GetBody(AppointmentItem apptItem)
         {
-            object apptObj = new SafeAppointmentItemClass();
-            Redemption.SafeAppointmentItem safeAppt = (SafeAppointmentItemClass) apptObj;
+            Redemption.SafeAppointmentItem safeAppt = new SafeAppointmentItemClass();
             safeAppt.Item = apptItem;
             string body;
             if (safeAppt.Body == null)
@@ -406,8 +405,7 @@ namespace DateLensApp
 
         public void SetBody(AppointmentItem apptItem, string body)
         {
-            object apptObj = new SafeAppointmentItemClass();
-            Redemption.SafeAppointmentItem safeAppt = (SafeAppointmentItemClass)apptObj;
+            Redemption.SafeAppointmentItem safeAppt = new SafeAppointmentItemClass();
             safeAppt.Item = apptItem;
             safeAppt.Body = body;
 

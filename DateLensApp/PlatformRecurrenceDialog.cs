@@ -53,7 +53,7 @@ namespace DateLensApp
 			this.txtDayInterval.TabIndex		= 2;
 			this.cmbDayInterval.TabIndex		= 3;
 			this.rdoWeekday.TabIndex	= 4;
-			this.rdoDayOfWeek.TabIndex			= 1;
+			this.rdoDayInterval.TabIndex			= 1;
 
 			this.tabWeekly.TabIndex	 = 1;
 			this.lblEvery.TabIndex   = 0;

@@ -19,7 +19,7 @@ namespace DateLensApp
 		protected System.Windows.Forms.Label lblDay;
 		protected System.Windows.Forms.ComboBox cmbDayInterval;
 		protected System.Windows.Forms.RadioButton rdoWeekday;
-		protected System.Windows.Forms.RadioButton rdoDayOfWeek;
+		protected System.Windows.Forms.RadioButton rdoDayInterval;
 		protected System.Windows.Forms.TabPage tabMonthly;
 		protected System.Windows.Forms.Label lblMonthIntervalDay;
 		protected System.Windows.Forms.Label lblOfEveryIntervalDay;
@@ -237,7 +237,7 @@ namespace DateLensApp
 		private void InitDefaults()
 		{
 			// daily
-			rdoDayOfWeek.Checked = true;
+			rdoDayInterval.Checked = true;
 			cmbDayInterval.SelectedIndex = 0;
 
 			// weekly
@@ -268,7 +268,7 @@ namespace DateLensApp
 		{
 			dayPicker.SetDay(DayOfWeek.Monday, false);
 			tabRecurrence.SelectedIndex = tabRecurrence.TabPages.IndexOf(tabWeekly);
-			rdoDayOfWeek.Checked = true;
+			rdoDayInterval.Checked = true;
 			dayPicker.SetDay(patternStartDate.DayOfWeek, true);
 		}
 		
@@ -322,7 +322,7 @@ namespace DateLensApp
 			}
 			else
 			{
-				rdoDayOfWeek.Checked = true;
+				rdoDayInterval.Checked = true;
 				string strInterval = dRecurrence.Interval.ToString();
 				Utils.SelectItem(cmbDayInterval, strInterval);
 				txtDayInterval.Text = strInterval;
@@ -443,7 +443,7 @@ namespace DateLensApp
 			this.lblDay = new System.Windows.Forms.Label();
 			this.cmbDayInterval = new System.Windows.Forms.ComboBox();
 			this.rdoWeekday = new System.Windows.Forms.RadioButton();
-			this.rdoDayOfWeek = new System.Windows.Forms.RadioButton();
+			this.rdoDayInterval = new System.Windows.Forms.RadioButton();
 			this.tabWeekly = new System.Windows.Forms.TabPage();
 			this.lblEvery = new System.Windows.Forms.Label();
 			this.lblWeek = new System.Windows.Forms.Label();
@@ -501,7 +501,7 @@ namespace DateLensApp
 			this.tabDaily.Controls.Add(this.lblDay);
 			this.tabDaily.Controls.Add(this.cmbDayInterval);
 			this.tabDaily.Controls.Add(this.rdoWeekday);
-			this.tabDaily.Controls.Add(this.rdoDayOfWeek);
+			this.tabDaily.Controls.Add(this.rdoDayInterval);
 			this.tabDaily.Location = new System.Drawing.Point(4, 4);
 			this.tabDaily.Size = new System.Drawing.Size(232, 118);
 			this.tabDaily.Text = "Daily";
@@ -524,11 +524,11 @@ namespace DateLensApp
 			this.rdoWeekday.Size = new System.Drawing.Size(120, 20);
 			this.rdoWeekday.Text = "Every Weekday";
 			// 
-			// rdoDayOfWeek
+			// rdoDayInterval
 			// 
-			this.rdoDayOfWeek.Location = new System.Drawing.Point(16, 16);
-			this.rdoDayOfWeek.Size = new System.Drawing.Size(56, 20);
-			this.rdoDayOfWeek.Text = "Every";
+			this.rdoDayInterval.Location = new System.Drawing.Point(16, 16);
+			this.rdoDayInterval.Size = new System.Drawing.Size(56, 20);
+			this.rdoDayInterval.Text = "Every";
 			// 
 			// tabWeekly
 			// 
